@@ -1,0 +1,36 @@
+using UnityEngine;
+
+public class ScoreSystem : MonoBehaviour
+{
+    public UIProgressBar progress;
+    public UILabel      label;
+    private GameManager manager;
+
+    void Update()
+    {
+        if (manager == null)
+        {
+            manager = Singleton<GameManager>.Instance;
+        }
+
+        if (manager.IsMoveMode)
+        {
+            progress.value = (float)(manager.moveTotal - manager.moveUsed) / (float)manager.moveTotal;
+            label.text = (manager.moveTotal - manager.moveUsed).ToString() + " / " + manager.moveTotal.ToString();
+        }
+        else
+        {
+            progress.value = ((float)manager.timeTotal - (float)manager.timeElapsed) / ((float)manager.timeTotal - manager.character.additionalTime);
+
+            float timeLeft = (float)manager.timeElapsed;
+            if (manager.character.additionalTime > timeLeft)
+            {
+                label.text = (manager.character.additionalTime - timeLeft).ToString("F1");
+            }
+            else
+            {
+                label.text = string.Empty;
+            }
+        }
+    }
+}

@@ -1,0 +1,4 @@
+public class AuthResult {
+	public bool IsSuccess;
+	public bool IsGameCenterFail;
+}

@@ -1,0 +1,5 @@
+public class LeaderboardTemplate {
+	public string Key;
+	public string GoogleId;
+	public string GameCenterId;
+}

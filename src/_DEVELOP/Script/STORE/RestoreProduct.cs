@@ -1,0 +1,6 @@
+public class RestoreProductParam
+{
+    public bool IsSuccess;
+    public string Message;
+    public string InAppProductKey;
+}
