@@ -28,7 +28,7 @@ public class MSG_paser
 
 
 
-	public MSG_paser(string text, int Seek)
+	public MSG_paser(string text, int Seek = 0)
 
 	{
 
@@ -38,7 +38,7 @@ public class MSG_paser
 
 
 
-	public void SetText(string text, int Seek)
+	public void SetText(string text, int Seek = 0)
 
 	{
 

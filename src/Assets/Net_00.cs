@@ -287,6 +287,21 @@ public enum MSG_TYPE
     SERVER_MSG_WRONG_LONG_NICK = 1112,
     SERVER_MSG_NET_DISALLOWED = 1999,
     SERVER_MSG_LOGIN_FIRST = 1900,
+    SERVER_NOTFOUND = 1012,
+    SERVER_MSG_TYPE_NOT_FOUND = 1013,
+    SERVER_MSG_EMPTY_PACKET = 1014,
+    SERVER_MSG_SERVER_BUSY = 1015,
+    SERVER_MSG_BLOCK_USER = 1016,
+    SERVER_MSG_FAIL = 1017,
+    SERVER_MSG_REQ_INVALID_VAL = 1018,
+    SERVER_MSG_LOG_OUT_FIRST = 1019,
+    SERVER_MSG_ALREADY_USE_VAL = 1032,
+    SERVER_MSG_NO_PUSH_ID = 1033,
+    SERVER_MSG_NO_OS_TYPE = 1034,
+    SERVER_MSG_PASSWORD_WRONG = 1035,
+    SERVER_MSG_NO_TASK_PERMISSION = 1036,
+    SERVER_MSG_SOCIAL_TOKENS_EXPIRE = 1037,
+    SERVER_MSG_DB_MAINTENANCE = 1038,
 }
 
 /// <summary>
@@ -298,6 +313,11 @@ public enum AD_TYPE
     CLICK,
     WATCH_END,
     CLICK_IGNORE,
+    offerwall,
+    movie_s,
+    movie_e,
+    band,
+    full,
 };
 
 /// <summary>
@@ -310,6 +330,10 @@ public enum PVP_RESULT
     LOSE,
     DRAW,
     _DISCONNECT_,
+    win,
+    lost,
+    draw,
+    cancel,
 };
 
 /// <summary>

@@ -149,7 +149,7 @@ public class ScriptPopupShop : MonoBehaviour, MonoBehaviour_Event
                             {
                                 case "ok":
                                     //  구매 성공
-                                     STM.I.FlyItem(this, m_Buy_Target.transform.position, m_Target_gameobject.gameObject.transform.position, m_dic_Items[m_Buy_Target]["uid"].ToString());
+                                     STM.I.FlyItem(this, m_Buy_Target.transform.position, m_Target_gameobject.gameObject.transform.position, m_dic_Items[m_Buy_Target]["uid"].ToString(), null);
                                     SetLayout();
 
                                     break;

@@ -280,7 +280,7 @@ public class ScriptPopupOption : MonoBehaviour, MonoBehaviour_Event
             Net_ST.I.Call_SocialLink(this, _s_type, _s_id);
             yield return StartCoroutine(Net_ST.I.Receive_Coroutine(this, ret_Queue_obj));
 
-            if (ret_Queue_obj.IsError)
+            if (ret_Queue_obj.IsError != Net_ST.QueueObj.ERR_TYPE.NONE)
             {
                 switch (ret_Queue_obj.m_netType)
                 {

@@ -1,5 +1,5 @@
 public enum DIRECTION {
-    UP, DOWN, LEFT, RIGHT
+    UP, DOWN, LEFT, RIGHT, CHOICE
 };
 
 public class MazeBlock {

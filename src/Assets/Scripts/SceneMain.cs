@@ -484,7 +484,7 @@ public class SceneMain : MonoBehaviour, MonoBehaviour_Event
 
 
         yield return StartCoroutine(Net_ST.I.Receive_Coroutine(_sender, _result));
-        if (_result.IsError != SERVER_ERROR_CODE.NONE)
+        if (_result.IsError != Net_ST.QueueObj.ERR_TYPE.NONE)
         {
             if (_result.m_netType == MSG_TYPE.SERVER_MSG_NOT_FOUND_ID)
             {
@@ -603,14 +603,14 @@ public class SceneMain : MonoBehaviour, MonoBehaviour_Event
             Net_ST.I.Call_SocialLink(_sender, _s_type, _s_id, false);
 
             yield return StartCoroutine(Net_ST.I.Receive_Coroutine(_sender, _result));
-            if (_result.IsError != SERVER_ERROR_CODE.NONE)
+            if (_result.IsError != Net_ST.QueueObj.ERR_TYPE.NONE)
             {
                 if (_result.m_netType == MSG_TYPE.SERVER_MSG_ALREADY_USE_VAL)
                 {
                     Net_ST.I.Call_Logout(_sender); //로그아웃
 
                     yield return StartCoroutine(Net_ST.I.Receive_Coroutine(_sender, _result));
-                    if (_result.IsError == SERVER_ERROR_CODE.NONE)
+                    if (_result.IsError == Net_ST.QueueObj.ERR_TYPE.NONE)
                     {
                         Net_ST.I.ACCOUNT_Init();
 
@@ -677,7 +677,7 @@ public class SceneMain : MonoBehaviour, MonoBehaviour_Event
         Net_ST.I.Call_PrivateValGet(_sender, "nick");
 
         yield return StartCoroutine(Net_ST.I.Receive_Coroutine(_sender, _result));
-        if (_result.IsError != SERVER_ERROR_CODE.NONE)
+        if (_result.IsError != Net_ST.QueueObj.ERR_TYPE.NONE)
         {
             Debug.LogError("네트워크 에러 Check_PrivateVal_FOR_TEST: " + _result.m_netType + "[" + _result.m_msg_sand + "]");
             //기본 팝업을 띄움
@@ -703,7 +703,7 @@ public class SceneMain : MonoBehaviour, MonoBehaviour_Event
         Net_ST.I.Call_PrivateValSet(_sender, "nick", _nick);
 
         yield return StartCoroutine(Net_ST.I.Receive_Coroutine(_sender, _result));
-        if (_result.IsError != SERVER_ERROR_CODE.NONE)
+        if (_result.IsError != Net_ST.QueueObj.ERR_TYPE.NONE)
         {
             Debug.LogError("네트워크 에러 Check_PrivateVal_FOR_TEST: " + _result.m_netType + "[" + _result.m_msg_sand + "]");
             //기본 팝업을 띄움
@@ -927,7 +927,7 @@ public class SceneMain : MonoBehaviour, MonoBehaviour_Event
         Net_ST.I.Clear_Coroutine(this); //초기화
         Net_ST.I.Call_PrivateValAdd(_sender, "heart2", -1);
         yield return StartCoroutine(Net_ST.I.Receive_Coroutine(_sender, _result));
-        if (_result.IsError != SERVER_ERROR_CODE.NONE)
+        if (_result.IsError != Net_ST.QueueObj.ERR_TYPE.NONE)
         {
             Debug.LogError("네트워크 에러 Dec_Heart2: " + _result.m_netType + "[" + _result.m_msg_sand + "]");
             STM.I.Default_Event(this, this.transform, _result.m_netType, _result.m_msg_receive); // 기본 이벤트 처리

@@ -451,7 +451,7 @@ public class MainTestScene : MonoBehaviour
         Debug.Log("OnRewardVideoAdButtonClicked");
         StartCoroutine(G.Ads.RewardAd.ProcessShow((result) =>
         {
-            G.ShowNativeDialog("(미디에이션)리워드 동영상 광고", result.GetAdResultMessage());
+            G.ShowNativeDialog("(미디에이션)리워드 동영상 광고", result.GetAdResultMessage(0));
         }, "(미디에이션)리워드 동영상 광고 테스트"));
     }
 

@@ -327,7 +327,7 @@ public class ScriptPopupExit : MonoBehaviour, MonoBehaviour_Event
 				}
 				Net_ST.I.OfferWall_list(_sender, _storeType);
 				yield return StartCoroutine(Net_ST.I.Receive_Coroutine(_sender, _result));
-				if(_result.IsError != Net_ST.ERROR_TYPE.OK)
+				if(_result.IsError != Net_ST.QueueObj.ERR_TYPE.NONE)
 				{
 					Debug.LogError("네트워크 에러 Check_List_0: " + _result.m_netType + "[" + _result.m_msg_sand + "]");
 					STM.I.Default_Event(this, this.transform, _result.m_netType, _result.m_msg_receive);

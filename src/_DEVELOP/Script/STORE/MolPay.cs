@@ -112,7 +112,7 @@ public class MolPayStoreManager : IStoreManager
             yield break;
         }
         // netResult ErrorCheck
-        if (netResult.IsError != PostResult.Success)
+        if (netResult.IsError != Net_ST.QueueObj.ERR_TYPE.NONE)
         {
             resultAction.InvokeIfNotNull(new PaymentResult
             {
@@ -218,7 +218,7 @@ public class MolPayStoreManager : IStoreManager
             yield break;
         }
         // netResult ErrorCheck
-        if (netResult.IsError != PostResult.Success)
+        if (netResult.IsError != Net_ST.QueueObj.ERR_TYPE.NONE)
         {
             resultAction.InvokeIfNotNull(new MolPay.MolPinPayResult
             {

@@ -139,7 +139,7 @@ public void Awake()
             // 자체 self 경유
             yield return G.Store.StartCoroutine(Net_ST.I.Receive_Coroutine(G.Store, netResult));
             //에러 체크
-            if (netResult.IsError != PostResult.Success) {
+            if (netResult.IsError != Net_ST.QueueObj.ERR_TYPE.NONE) {
                 resetPaymentCallBack();
                 yield break;
             }

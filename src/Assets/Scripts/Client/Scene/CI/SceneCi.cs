@@ -269,7 +269,7 @@ public class SceneCi : MonoBehaviour , MonoBehaviour_Event
 
         yield return StartCoroutine(Net_ST.I.Receive_Coroutine(_sender, _result));
 
-        if (_result.m_netType == MSG_TYPE.SOCKET_TIMEOUT || _result.IsError != ErrorCheck.NONE)
+        if (_result.m_netType == MSG_TYPE.SOCKET_TIMEOUT || _result.IsError != Net_ST.QueueObj.ERR_TYPE.NONE)
         {
             Net_ST.I.SetDisConnect(1.0f);
             STM.I.ShowToast("Server not found");

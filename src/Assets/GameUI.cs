@@ -1,0 +1,5 @@
+using UnityEngine;
+
+// In-game HUD root.
+public class GameUI : MonoBehaviour {
+}

@@ -1,0 +1,27 @@
+// For PVP_INFO.AsPvpStat (Net_00.cs), from the PvP game this net code came with; nothing calls it.
+public class PVP_STAT
+{
+    public int playerNo;
+    public int weaponLevel;
+    public int weaponCount;
+    public int weaponPart;
+    public int armorLevel;
+    public int sideWeaponLevel;
+    public int boss;
+}
+
+public class ST
+{
+    private static readonly ST _status = new ST();
+
+    public static ST status
+    {
+        get { return _status; }
+    }
+
+    // No PvP level table in this game.
+    public int PVP_LevelTable_Get(string uid, PVP_INFO info)
+    {
+        return 0;
+    }
+}

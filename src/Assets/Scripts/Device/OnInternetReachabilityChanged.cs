@@ -1,0 +1,7 @@
+using UnityEngine;
+
+// Sent by ApplicationObject when the connection state changes.
+public class OnInternetReachabilityChanged
+{
+    public NetworkReachability State;
+}

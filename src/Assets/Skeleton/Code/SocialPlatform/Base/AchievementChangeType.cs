@@ -1,0 +1,8 @@
+// Names are persisted in the offline queue (AchievementValue.Serialize / Parse).
+public enum AchievementChangeType {
+	Set,
+	Add,
+	Complete,
+	Reveal,
+	Unlock,
+}

@@ -1,0 +1,9 @@
+using System.Collections;
+
+public interface IAuthBase {
+	bool IsAuth();
+	string GetId();
+	IEnumerator ProcessAuth(AuthResult authResult);
+	IEnumerator ProcessGetSocialInfo(SocialInfo info);
+	void LogoutAuth();
+}

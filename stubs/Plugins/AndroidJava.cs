@@ -1,0 +1,106 @@
+// Stand-in for Unity's Android bridge (UnityEngine.AndroidJavaObject / AndroidJavaClass) with the few Java classes the game names:
+// the Unity activity, the install-referrer receiver and the OneStore billing adapter. They answer through UnitySendMessage, as on a phone.
+using System;
+using Newtonsoft.Json.Linq;
+
+namespace UnityEngine
+{
+    public class AndroidJavaObject : IDisposable
+    {
+        internal readonly string className;
+        internal readonly object[] ctorArgs;
+        bool disposed;
+
+        public AndroidJavaObject(string className, params object[] args) { this.className = className; ctorArgs = args ?? new object[0]; JavaSide.Construct(this); }
+
+        public void Call(string methodName, params object[] args) { JavaSide.Invoke(this, methodName, args ?? new object[0], false); }
+        public void CallStatic(string methodName, params object[] args) { JavaSide.Invoke(this, methodName, args ?? new object[0], true); }
+        public T GetStatic<T>(string fieldName) { return Cast<T>(JavaSide.GetStatic(this, fieldName)); }
+
+        public void Dispose() { disposed = true; }
+
+        static T Cast<T>(object o) { return o is T t ? t : default(T); }
+
+        public override string ToString() { return className + (disposed ? " (disposed)" : ""); }
+    }
+
+    public class AndroidJavaClass : AndroidJavaObject
+    {
+        public AndroidJavaClass(string className) : base(className) { }
+    }
+
+    // The Java side: a few classes, each answering as its Android code would.
+    internal static class JavaSide
+    {
+        const string UnityPlayer = "com.unity3d.player.UnityPlayer";
+        const string Referrer = "com.pelnono.skeleton.androidnativelibrary.InstallReferrerReceiver";
+        const string OneStore = "com.onestore.iap.unity.RequestAdapter";
+
+        static AndroidJavaObject activity;
+
+        public static void Construct(AndroidJavaObject o)
+        {
+            if (o.className == OneStore) Debug.Log("[Java] OneStore adapter for '" + Arg(o.ctorArgs, 0) + "'");
+        }
+
+        public static object GetStatic(AndroidJavaObject o, string field)
+        {
+            if (o.className == UnityPlayer && field == "currentActivity")
+                return activity ?? (activity = new AndroidJavaObject("com.unity3d.player.UnityPlayerActivity"));
+            return Unknown(o, field);
+        }
+
+        public static object Invoke(AndroidJavaObject o, string method, object[] args, bool isStatic)
+        {
+            switch (o.className + "." + method)
+            {
+                case UnityPlayer + ".UnitySendMessage": SendMessage(Arg(args, 0), Arg(args, 1), Arg(args, 2)); return null;
+                case Referrer + ".setContext": return null;
+                // No install broadcast reaches a build installed outside the store: the saved referrer is empty.
+                case Referrer + ".getReferrerString": SendMessage(Arg(args, 0), Arg(args, 1), ""); return null;
+                case OneStore + ".requestProductInfo": return OneStoreCommand(o, "request_product_info");
+                case OneStore + ".requestPurchaseHistory": return OneStoreCommand(o, "request_purchase_history");
+                case OneStore + ".requestPayment":
+                    // There is no OneStore client on this device: the payment is never made.
+                    SendMessage(Arg(o.ctorArgs, 0), "PaymentError", new JObject
+                    {
+                        ["method"] = "request_payment",
+                        ["result"] = new JObject { ["code"] = "9100", ["message"] = "UNPAID: the payment was not completed (" + Arg(args, 1) + ")" },
+                    }.ToString(Newtonsoft.Json.Formatting.None));
+                    return null;
+                case OneStore + ".exit": return null;
+            }
+            return Unknown(o, method);
+        }
+
+        // Product info and purchase history of a store where this app has no products and no purchases.
+        static object OneStoreCommand(AndroidJavaObject o, string method)
+        {
+            SendMessage(Arg(o.ctorArgs, 0), "CommandResponse", new JObject
+            {
+                ["method"] = method,
+                ["result"] = new JObject { ["code"] = "0000", ["message"] = "", ["count"] = 0, ["product"] = new JArray() },
+            }.ToString(Newtonsoft.Json.Formatting.None));
+            return null;
+        }
+
+        static object Unknown(AndroidJavaObject o, string member)
+        {
+            Debug.LogWarning("[Java] no such member here: " + o.className + "." + member);
+            return null;
+        }
+
+        static string Arg(object[] args, int i) { return args != null && i < args.Length && args[i] != null ? args[i].ToString() : ""; }
+
+        // UnitySendMessage: delivered on the main thread, on the next frame.
+        static void SendMessage(string goName, string method, string text)
+        {
+            PluginLoop.Post(() =>
+            {
+                GameObject go = GameObject.Find(goName);
+                if (go == null) { Debug.LogError("UnitySendMessage: object " + goName + " not found"); return; }
+                go.SendMessage(method, text);
+            });
+        }
+    }
+}
