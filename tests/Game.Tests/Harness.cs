@@ -1,0 +1,121 @@
+using System;
+using System.Diagnostics;
+using System.IO;
+using System.Text;
+using System.Threading;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+// Runs the program as a user does: the game server stand-in and the player as processes, commands on the player's input,
+// its screen read back. One at a time (fixed port, static singletons): a lock file serialises runs across processes too.
+public sealed class Proc : IDisposable
+{
+    static readonly string Root = FindRoot();
+    readonly Process p;
+    readonly StringBuilder output = new StringBuilder();
+    static FileStream gate;
+    static int holders;
+
+    Proc(string project, string dll, string home, string lang, string args)
+    {
+        if (holders++ == 0) gate = Lock();
+        var dir = Path.Combine(Root, project, "bin", "Debug", "net10.0");
+        var info = new ProcessStartInfo("dotnet", dll + ".dll " + args)
+        {
+            WorkingDirectory = dir, RedirectStandardInput = true, RedirectStandardOutput = true, RedirectStandardError = true,
+            StandardOutputEncoding = Encoding.UTF8, UseShellExecute = false,
+        };
+        info.Environment["HOME"] = home;
+        info.Environment["XDG_CONFIG_HOME"] = Path.Combine(home, ".config");
+        info.Environment["LANG"] = lang;
+        info.Environment["LC_ALL"] = lang;
+        p = Process.Start(info);
+        p.OutputDataReceived += (s, e) => { if (e.Data != null) lock (output) output.Append(e.Data).Append('\n'); };
+        p.ErrorDataReceived += (s, e) => { };
+        p.BeginOutputReadLine();
+        p.BeginErrorReadLine();
+    }
+
+    // A fresh home (PlayerPrefs, saved data) per test unless one is handed on to play a "next start".
+    public static string NewHome() { var d = Path.Combine(Path.GetTempPath(), "mazerunner-" + Guid.NewGuid().ToString("N")); Directory.CreateDirectory(d); return d; }
+
+    public static Proc Server(string home = null)
+    {
+        var s = new Proc("stubs/GameServer", "GameServer", home ?? NewHome(), "C.UTF-8", "");
+        s.WaitOutput("listening on", 60);
+        return s;
+    }
+
+    public static Proc Player(string home, string lang = "ko_KR.UTF-8", string scene = "")
+    {
+        return new Proc("player", "player", home, lang, scene);
+    }
+
+    public string Output { get { lock (output) return output.ToString(); } }
+
+    public void Send(string line) { p.StandardInput.WriteLine(line); p.StandardInput.Flush(); }
+
+    public string WaitOutput(string text, double seconds = 30)
+    {
+        var until = DateTime.Now.AddSeconds(seconds);
+        while (DateTime.Now < until) { if (Output.Contains(text)) return Output; Thread.Sleep(100); }
+        throw new Xunit.Sdk.XunitException("timed out waiting for \"" + text + "\" in:\n" + Tail(Output));
+    }
+
+    // The screen (output of one `show`).
+    public string Show()
+    {
+        int from = Output.Length;
+        Send("show");
+        var until = DateTime.Now.AddSeconds(20);
+        while (DateTime.Now < until)
+        {
+            var o = Output;
+            int start = o.IndexOf("== screen:", from, StringComparison.Ordinal);
+            int end = start < 0 ? -1 : o.IndexOf("== end ==", start, StringComparison.Ordinal);
+            if (end >= 0) return o.Substring(start, end - start);
+            Thread.Sleep(50);
+        }
+        throw new Xunit.Sdk.XunitException("no screen:\n" + Tail(Output));
+    }
+
+    // Polls the screen until it holds every text given.
+    public string WaitScreen(double seconds, params string[] texts)
+    {
+        var until = DateTime.Now.AddSeconds(seconds);
+        string screen = "";
+        while (DateTime.Now < until)
+        {
+            screen = Show();
+            if (Array.TrueForAll(texts, t => screen.Contains(t))) return screen;
+            Thread.Sleep(300);
+        }
+        throw new Xunit.Sdk.XunitException("screen lacks \"" + string.Join("\", \"", texts) + "\":\n" + screen);
+    }
+
+    public bool Exited(double seconds) { return p.WaitForExit((int)(seconds * 1000)); }
+
+    public void Dispose()
+    {
+        try { if (!p.HasExited) { Send("quit"); if (!p.WaitForExit(3000)) p.Kill(true); } } catch (Exception) { }
+        if (--holders == 0) gate.Dispose();
+    }
+
+    static string Tail(string s) { return s.Length > 4000 ? s.Substring(s.Length - 4000) : s; }
+
+    static FileStream Lock()
+    {
+        var path = Path.Combine(Path.GetTempPath(), "mazerunner-tests.lock");
+        for (var until = DateTime.Now.AddMinutes(10); ; Thread.Sleep(200))
+            try { return new FileStream(path, FileMode.OpenOrCreate, FileAccess.ReadWrite, FileShare.None); }
+            catch (IOException) when (DateTime.Now < until) { }
+    }
+
+    static string FindRoot()
+    {
+        for (var d = new DirectoryInfo(AppContext.BaseDirectory); d != null; d = d.Parent)
+            if (File.Exists(Path.Combine(d.FullName, "Game.sln"))) return d.FullName;
+        throw new InvalidOperationException("Game.sln not found");
+    }
+}
