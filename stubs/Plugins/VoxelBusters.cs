@@ -1,6 +1,8 @@
 // Stand-in for VoxelBusters Native Plugins: SingletonPattern, NPBinding and its GameServices (a local Google Play Games user,
-// achievements and leaderboards kept in memory), NotificationService and UI (toasts and alert dialogs printed on stdout).
+// achievements and leaderboards kept in memory), NotificationService (scheduled local notifications kept), Sharing and UI
+// (share sheet, toasts and alert dialogs printed on stdout).
 using System;
+using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
@@ -180,14 +182,57 @@ namespace VoxelBusters.NativePlugins
         }
     }
 
+    [Flags] public enum NotificationType { None = 0, Badge = 1, Sound = 2, Alert = 4 }
+
+    public class CrossPlatformNotification
+    {
+        public string AlertBody;
+        public DateTime FireDate;
+        public eNotificationRepeatInterval RepeatInterval;
+        public IDictionary UserInfo;
+        public AndroidSpecificProperties AndroidProperties;
+
+        public class AndroidSpecificProperties { public string ContentTitle; public string Tag; }
+    }
+
+    // The phone's notification centre: keeps the scheduled local notifications.
     public class NotificationService
     {
         public bool IsRegisteredForRemoteNotifications { get; private set; }
+        public NotificationType RegisteredTypes { get; private set; }
+        readonly Dictionary<string, CrossPlatformNotification> scheduled = new Dictionary<string, CrossPlatformNotification>();
+        int nextId;
+
+        public void RegisterNotificationTypes(NotificationType types) { RegisteredTypes = types; }
+
+        public string ScheduleLocalNotification(CrossPlatformNotification notification)
+        {
+            string id = (++nextId).ToString();
+            scheduled[id] = notification;
+            Debug.Log("[NotificationService] scheduled " + id + " at " + notification.FireDate + ": " + notification.AlertBody);
+            return id;
+        }
+
+        public void CancelLocalNotification(string id) { scheduled.Remove(id); }
+        public void CancelAllLocalNotification() { scheduled.Clear(); }
 
         public void RegisterForRemoteNotifications()
         {
             IsRegisteredForRemoteNotifications = true;
             Debug.Log("[NotificationService] registered for remote notifications");
+        }
+    }
+
+    public class ShareSheet { public string Text; }
+
+    // The phone's share sheet: prints what it is given.
+    public class Sharing
+    {
+        public void ShowView(ShareSheet sheet, Action<string> onCompletion)
+        {
+            Console.Out.WriteLine("[Share] " + sheet.Text);
+            Console.Out.Flush();
+            PluginLoop.Post(() => onCompletion?.Invoke("SHARED"));
         }
     }
 
@@ -218,8 +263,10 @@ public class NPBinding : SingletonPattern<NPBinding>
     static GameServices gameServices;
     static NotificationService notificationService;
     static UI ui;
+    static Sharing sharing;
 
     public static GameServices GameServices { get { return gameServices ?? (gameServices = new GameServices()); } }
     public static NotificationService NotificationService { get { return notificationService ?? (notificationService = new NotificationService()); } }
     public static UI UI { get { return ui ?? (ui = new UI()); } }
+    public static Sharing Sharing { get { return sharing ?? (sharing = new Sharing()); } }
 }

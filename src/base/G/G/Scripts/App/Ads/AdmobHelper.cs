@@ -1,8 +1,11 @@
 using System.Collections.Generic;
+using System.Security.Cryptography;
+using System.Text;
 using GoogleMobileAds.Api;
+using UnityEngine;
 
-// AdMob test-device gate: a Test build shows AdMob ads only on registered test devices.
-// Members only for now: the list of test device ids is not loaded yet.
+// AdMob test-device gate: a Test build shows AdMob ads only on registered test devices
+// (Resources/Settings/AdmobTestDeviceIds: one AdMob device id per line).
 public static class AdmobHelper
 {
     private static readonly HashSet<string> _testDeviceIds = new HashSet<string>();
@@ -11,11 +14,34 @@ public static class AdmobHelper
 
     public static void LoadTestDeviceIds()
     {
+        _testDeviceIds.Clear();
+        TextAsset asset = Resources.Load<TextAsset>("Settings/AdmobTestDeviceIds");
+        if (asset == null)
+        {
+            return;
+        }
+        foreach (string line in asset.text.Split('\n'))
+        {
+            string id = line.Trim();
+            if (id.Length > 0 && !id.StartsWith("#"))
+            {
+                _testDeviceIds.Add(id.ToUpperInvariant());
+            }
+        }
     }
 
+    // AdMob's id of this device: the MD5 of the device id, upper-case hex.
     public static string GetAdmobDeviceId()
     {
-        return string.Empty;
+        using (MD5 md5 = MD5.Create())
+        {
+            StringBuilder sb = new StringBuilder();
+            foreach (byte b in md5.ComputeHash(Encoding.UTF8.GetBytes(SystemInfo.deviceUniqueIdentifier)))
+            {
+                sb.Append(b.ToString("X2"));
+            }
+            return sb.ToString();
+        }
     }
 
     public static bool CheckAdmobTestDevice()
