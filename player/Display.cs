@@ -1,4 +1,5 @@
-// The host's screen: prints every active object with what a player sees on it, and finds objects by path for the commands.
+// The host's screen: prints every active object with what a player sees on it and the banner ads shown, and finds objects by path
+// for the commands.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -7,7 +8,7 @@ using System.Text;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 
-static class Display
+static partial class Display
 {
     public static void Print()
     {
@@ -15,6 +16,8 @@ static class Display
         sb.Append("== screen: ").Append(SceneManager.GetActiveScene().name).Append(" ==\n");
         foreach (var root in EngineLoop.Roots)
             if (root.activeInHierarchy) Print(sb, root.transform, 0);
+        foreach (var b in GoogleMobileAds.Api.BannerView.Live)
+            if (b.IsShown && b.IsLoaded) sb.Append("[Banner] ").Append(b.Position).Append(' ').Append(b.Size).Append('\n');
         sb.Append("== end ==");
         Console.Out.WriteLine(sb.ToString());
     }
@@ -22,6 +25,7 @@ static class Display
     static void Print(StringBuilder sb, Transform t, int depth)
     {
         sb.Append(' ', depth * 2).Append(t.name).Append(Describe(t.gameObject)).Append('\n');
+        if (t.gameObject.tag == "MazeParent") { MazePicture(sb, t, depth + 1); return; }
         for (int i = 0; i < t.childCount; i++)
             if (t.GetChild(i).gameObject.activeSelf) Print(sb, t.GetChild(i), depth + 1);
     }
@@ -41,6 +45,7 @@ static class Display
                 case UIButton b: sb.Append(b.isEnabled ? " [button]" : " [button disabled]"); break;
                 case UIEventTrigger _: sb.Append(" [button]"); break;
                 case UIToggle g: sb.Append(g.value ? " [toggle on]" : " [toggle off]"); break;
+                case AudioSource a: if (a.isPlaying) sb.Append(" [playing ").Append(a.clip.name).Append(']'); break;
                 case UIProgressBar p: sb.Append(" [bar ").Append(p.value.ToString("0.00", CultureInfo.InvariantCulture)).Append(']'); break;
             }
             if (c is UIWidget w && w.alpha < 0.01f) sb.Append(" (transparent)");

@@ -12,6 +12,36 @@ static partial class Prefabs
         PopupExit();
         PopupText();
         PopupPolicy();
+        MazeBlock();
+        Bomb();
+        PopupExtraTime();
+        PopupExtraMove();
+        PopupPause();
+        PopupTutorial();
+        PopupLanguage();
+        PopupFlag();
+        PopupOption();
+        PopupBannerBig();
+        PopupAttendance();
+        PopupFiveStar();
+        PopupSocial();
+        PopupLeaveAccount();
+        IconOffline();
+        ItemAtlas();
+        PopupMailDetail();
+        PopupMail();
+        PopupInvenDetail();
+        PopupInven();
+        PopupCoupon();
+        PopupRanking();
+        PopupRankingDetail();
+        PopupMultiRanking();
+        PopupShopDetail();
+        PopupShopLite();
+        PopupShop();
+        FlyItem();
+        PopupGachaDetail();
+        PopupGacha();
     }
 
     // PopupOk (STM.PopupOk / PopupYesNo): title, text, OK / cancel / close buttons; each button closes the popup first.
@@ -65,7 +95,7 @@ static partial class Prefabs
         p.m_BtnCancel = Ui.Button(p.m_frame, "Btn_Cancel", p, "Close", "취소");
         p.m_BtnClose = Ui.Button(p.m_frame, "Btn_Close", p, "Close");
         EventDelegate.Add(shadow.GetComponent<UIEventTrigger>().onClick, new EventDelegate(p, "Close"));
-        p.FbNativeAd = NativeAdBanner(p.m_frame, "NativeAd");
+        p.FbNativeAd = NativeAdCover(p.m_frame, "NativeAd");
         Rows(p, p.m_frame, "Panel_Items", out p.m_item_panel, out p.m_item_table, out p.m_item_rowObj);
         Rows(p, p.m_frame, "Panel_3Items", out p.m_3_item_panel, out p.m_3_item_table, out p.m_3_item_rowObj);
         p.m_3_item_scroll = Ui.Go(p.m_frame, "Scroll_3Items");
@@ -84,26 +114,10 @@ static partial class Prefabs
         panel.AddComponent<UIScrollView>();
         table = Ui.Go(panel.transform, "Table");
         table.AddComponent<UITable>();
-        row = Ui.Button(table.transform, "Item_Row", p, "Click_URL");
+        row = Ui.Button(table.transform, "Item_0", p, "Click_URL");
         row.GetComponent<UIButton>().onClick[0].parameters[0].obj = row;
         row.AddComponent<UICenterOnChild>();
         Ui.Add<UITexture>(row.transform, "poster");
-    }
-
-    static FbNativeAdBannerNgui NativeAdBanner(Component parent, string name)
-    {
-        var v = Ui.Add<FbNativeAdBannerNgui>(parent, name);
-        v.ViewGameObject = v.gameObject;
-        v.BackgroundSprite = v.gameObject.AddComponent<UISprite>();
-        v.TitleLabel = Ui.Label(v, "Label_Title");
-        v.MessageLabel = Ui.Label(v, "Label_Message");
-        v.IconTexture = Ui.Add<UITexture>(v, "Texture_Icon");
-        v.IconTextureButton = v.IconTexture.gameObject.AddComponent<UIButton>();
-        v.ActionButton = Ui.Button(v, "Btn_Action", null, null).GetComponent<UIButton>();
-        v.ActionButtonLabel = Ui.Label(v.ActionButton, "Label");
-        v.AdChoicesTexture = Ui.Add<UITexture>(v, "Texture_AdChoices");
-        v.AdChoicesButton = v.AdChoicesTexture.gameObject.AddComponent<UIButton>();
-        return v;
     }
 
     // PopupText (STM.PopupText): a title and a text input; OK hands the text to the caller.

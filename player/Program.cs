@@ -1,6 +1,8 @@
 // The host: does the Unity player's part. It builds each scene and prefab in code (Scenes, Prefabs), starts CiScene, runs
 // frames in real time and reads commands from standard input, one a line:
 //   tap PATH | type PATH TEXT | key NAME | swipe up|down|left|right | wait SECONDS | show | open PATH | scene | quit
+//   pause | resume (the phone leaves the app, e.g. for a page it opened, and comes back)
+//   answer BUTTON (the button the next native dialog is answered with; else its first)
 using System;
 using System.Collections.Concurrent;
 using System.Diagnostics;
@@ -58,6 +60,8 @@ static class Program
             case "show": Display.Print(); break;
             case "scene": Console.Out.WriteLine("scene " + SceneManager.GetActiveScene().name); break;
             case "quit": Application.Quit(); break;
+            case "pause": case "resume": EngineLoop.ApplicationPause(parts[0] == "pause"); break;
+            case "answer": VoxelBusters.NativePlugins.UI.NextAlertButtons.Enqueue(arg); break;
             case "key": Input.PressKey((KeyCode)Enum.Parse(typeof(KeyCode), arg, true)); break;
             case "swipe": Swipe(arg); break;
             case "tap":

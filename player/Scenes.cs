@@ -14,6 +14,8 @@ static partial class Scenes
         {
             case "CiScene": CiScene(roots); break;
             case "MainScene": MainScene(roots); break;
+            case "game_scene": GameScene(roots); break;
+            case "MainTestScene": TestScene(roots); break;
             default: Console.Out.WriteLine("scene " + name + " is not built by the host"); break;
         }
         foreach (var root in roots) root.SetActive(true);
@@ -67,6 +69,16 @@ static partial class Scenes
         Ui.Label(main.m_top_message.transform, "Label");
         main.m_flag = Ui.Add<GUITexture>(panel.transform, "Texture_Flag");
         main.m_PopupPolicy = Resources.Load<GameObject>("Prefabs/Ui_Popup/PopupPolicy");
+        main.m_PopupOption = Resources.Load<GameObject>("Prefabs/Ui_Popup/PopupOption");
+        main.m_PopupBigBanner = Resources.Load<GameObject>("Prefabs/Ui_Popup/PopupBannerBig");
+        main.m_PopupAttendance = Resources.Load<GameObject>("Prefabs/Ui_Popup/PopupAttendance");
+        main.m_PopupLeaveAccount = Resources.Load<GameObject>("Prefabs/Ui_Popup/PopupLeaveAccount");
+        main.m_PopupMail = Resources.Load<GameObject>("Prefabs/Ui_Popup/PopupMail");
+        main.m_PopupInven = Resources.Load<GameObject>("Prefabs/Ui_Popup/PopupInven");
+        main.m_PopupCoupon = Resources.Load<GameObject>("Prefabs/Ui_Popup/PopupCoupon");
+        main.m_PopupRanking = Resources.Load<GameObject>("Prefabs/Ui_Popup/PopupRanking");
+        main.m_PopupShop = Resources.Load<GameObject>("Prefabs/Ui_Popup/PopupShopLite");
+        main.m_PopupGacha = Resources.Load<GameObject>("Prefabs/Ui_Popup/PopupGacha");
         foreach (var (button, handler, label) in new[]
         {
             ("Btn_Play", "Show_Tutorial", "PLAY"), ("Btn_Daily", "Show_Daily", "일일 퀘스트"), ("Btn_Character", "Show_Character", "탐정"),
@@ -77,7 +89,10 @@ static partial class Scenes
             ("Btn_Media", "Click_Media", "미디어"), ("Btn_Test", "Show_Test", "TEST"), ("Btn_Back", "Show_Back", "뒤로"),
         })
             Ui.Button(panel.transform, button, main, handler, label);
-        PopupParent(panel.transform);
+        foreach (var button in new[] { "Btn_Ranking", "Btn_Shop", "Btn_Mail", "Btn_Inven", "Btn_Coupon", "Btn_Gacha" })
+            panel.transform.Find(button).gameObject.AddComponent<ScriptOfflineGuard>().m_Icon = Resources.Load<GameObject>("Prefabs/Ui_Main/Icon_Offline");
+        var pvp = LobbyWidgets(panel);
+        pvp.m_PopupParent = PopupParent(panel.transform);
     }
 }
 

@@ -817,7 +817,7 @@ public class NetSocket : MonoBehaviour
 
 		this.m_MSG.RemoveAt(0);
 
-		if (text.Length > 7 && text.Substring(0, 6) == "CHUNK|")
+		if (text.Length > 6 && text.Substring(0, 6) == "CHUNK|")
 
 		{
 

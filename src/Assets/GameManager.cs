@@ -118,6 +118,12 @@ public class GameManager : Singleton<GameManager> {
         }
     }
 
+    // The scene's start: the daily flag of the kept DailyQuestManager, then the first-play tutorial.
+    void Start(){
+        dailyManager = Singleton<DailyQuestManager>.Instance;
+        CheckFirstPlay();
+    }
+
     void Update(){
         if(gameStarted == false || isPaused || shopPause){
             if( warning != null ){
@@ -423,9 +429,11 @@ public class GameManager : Singleton<GameManager> {
             stage = int.Parse(currentStage);
         }
         stage = ((stage - 1) % 80) + 1;
+        if (stage >= 80)
+            return;
         
         bool ignore = false, big = false, multi = false;
-        StageData data = Singleton<DataManager>.Instance.stageDataList.stageDataList[stage];
+        StageData data = Singleton<DataManager>.Instance.stageDataList.stageDataList[(currentEp - 1) * 80 + stage];
         int[] types = new int[]{ data.Type, data.Type2, data.Type3 };
         for( int i=0; i<types.Length; i++ ){
             if( types[i] == 2 ) multi = true;
@@ -799,6 +807,8 @@ public class GameManager : Singleton<GameManager> {
             Singleton<TutorialManager>.Instance.StartTutorial();
             stageNumber.text = "Tutorial";
         }
+        else
+            Singleton<TutorialManager>.Instance.FinishTutorial();
 
         if (episode > 10)
         {

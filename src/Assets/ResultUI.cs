@@ -1,10 +1,48 @@
 using UnityEngine;
 
-// Result screen (object named "ResultUI"). Members only for now.
+// Result screen (object named "ResultUI"): stars and reward of a clear, or the fail; Next / Retry / back to the list.
 public class ResultUI : MonoBehaviour {
+	public UILabel title;
+	public UISprite[] stars;
+	public UILabel reward;
+	public GameObject btnNext;
+
 	public void ShowClear(int star, int reward, int gold) {
+		gameObject.SetActive(true);
+		title.text = "CLEAR";
+		for (int i = 0; i < stars.Length; i++) {
+			stars[i].gameObject.SetActive(true);
+			stars[i].spriteName = i < star ? "icon_star_01" : "icon_star_02";
+		}
+		this.reward.text = "+" + (reward + gold);
+		// No next stage after an episode's stage 80.
+		btnNext.SetActive(!Singleton<DailyQuestManager>.Instance.isDaily && GameManager.Instance.Stage % 80 != 0);
 	}
 
 	public void ShowFail() {
+		gameObject.SetActive(true);
+		title.text = "FAIL";
+		for (int i = 0; i < stars.Length; i++) {
+			stars[i].gameObject.SetActive(false);
+		}
+		reward.text = string.Empty;
+		btnNext.SetActive(false);
+	}
+
+	public void OnNext() {
+		GameManager.Instance.NextStage();
+	}
+
+	public void OnRetry() {
+		GameManager.Instance.Restart();
+	}
+
+	// Back to the stage list of the episode.
+	public void OnList() {
+		gameObject.SetActive(false);
+		GameManager.Instance.ShowGameUI(false);
+		Singleton<MazeLoader>.Instance.DestroyMaze();
+		GameManager.Instance.ShowStageSelectUI(true);
+		GameManager.Instance.RefreshStageSelect();
 	}
 }

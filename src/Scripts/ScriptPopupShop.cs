@@ -37,7 +37,7 @@ public class ScriptPopupShop : MonoBehaviour, MonoBehaviour_Event
     public Dictionary<string, JsonData> DIC_JSON_PAKAGE_DB;
 
     //===========================================================================
-    private GameObject m_Target_gameobject = null;
+    public GameObject m_Target_gameobject = null;
     //============================================================================
     void Start()
     {
@@ -140,9 +140,6 @@ public class ScriptPopupShop : MonoBehaviour, MonoBehaviour_Event
                     STM.I.PopupOk(this, this.transform, "인벤 정보 오류", "인벤토리 정보 수신을 \r\n 실패했습니다.", "CallBack", "ok_인벤실패");
                 break;
             case MSG_TYPE.INVEN_BUY:
-                switch (_msg.NextToken())
-                {
-                    case "buy":
                         {
                             string _result = _msg.NextToken();
                             switch (_result)
@@ -161,11 +158,6 @@ public class ScriptPopupShop : MonoBehaviour, MonoBehaviour_Event
                             m_UI_SATATE = UI_STATE.READY_TOUCH;
                         }
                         break;
-                    default:
-                        STM.I.PopupOk(this, this.transform, "인벤 정보 오류", "인벤토리 정보 수신을 \r\n 실패했습니다.", "CallBack", "ok_인벤실패");
-                        break;
-                }
-                break;
             default:
                 STM.I.Default_Event(this, this.transform, _msg_type, _msg);
                 //  터치 재개

@@ -98,7 +98,7 @@ public class ScriptPopupShopDetail : MonoBehaviour, MonoBehaviour_Event
                             Net_ST.I.Inven_DataUpdate(_msg);
                         }
                         //  가지고 있던 인벤 리스트를 새로 갱신
-                        m_popup_inven.GetComponent<ScriptPopupShop>().SetLayout();
+                        m_popup_inven.SendMessage("SetLayout");   // ScriptPopupShop or ScriptPopupShopLite
                         break;
                     case "fail":
                         STM.I.PopupOk(this, this.transform, "아이템 판매 실패", "판매할 아이템의 수량이 부족합니다.", "CallBack", "ok_판매실패");

@@ -60,7 +60,7 @@ static partial class Handlers
             case "login_s": return DoLogin(c, State.FindSocial(A(a, 0), A(a, 1)) ?? throw new Err(Msg.NotFoundId), A(a, 3));
             case "li": return Link(Me(c), a);
             case "logout": Gone(c); c.Acc = null; return "ok";
-            case "KILL_ME": return Kill(c, Me(c));
+            case "KILL_ME": return Kill(c, Me(c), A(a, 0));
             case "ge": return string.Join("|", a.Select(k => Proto.Q(Get(Me(c), k))));
             case "se": return Set(Me(c), a);
             case "ad": return Add(Me(c), A(a, 0), Int(A(a, 1)));
@@ -174,8 +174,10 @@ static partial class Handlers
         return "ok";
     }
 
-    static string Kill(Conn c, Account acc)
+    // KILL_ME||reason
+    static string Kill(Conn c, Account acc, string reason)
     {
+        if (reason.Trim().Length == 0) throw new Err(Msg.ReqInvalidVal);
         acc.Deleted = true;
         acc.Social.Clear();
         Gone(c);
@@ -240,11 +242,14 @@ static partial class Handlers
         return (v + n).ToString();
     }
 
-    // pay||productKey|price|signature|json|orderId|payType -> ok
+    // pay||productKey|price|signature|json|orderId|payType -> ok for a product the shop sells ("products": key -> the goods it
+    // gives, credited once per order); anything else is refused.
     static string Pay(Account acc, List<string> a)
     {
         string key = A(a, 0), order = A(a, 4);
         if (key.Length == 0 || order.Length == 0) throw new Err(Msg.ReqInvalidVal);
+        string goods = (string)State.D["products"]?[key] ?? throw new Err(Msg.ReqInvalidVal);
+        if (!acc.Receipts.ContainsKey(order)) State.Grant(acc, State.Goods(goods));
         acc.Receipts[order] = key;
         return "ok";
     }

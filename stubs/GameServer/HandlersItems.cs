@@ -181,7 +181,8 @@ static partial class Handlers
         if (string.CompareOrdinal((string)cp["expire"], State.Today()) < 0) return "dateover";
         if (acc.UsedCoupons.Contains(code)) return "used";
         string kind = (string)cp["kind"] ?? "", pre = (string)cp["pre"] ?? "";
-        if (kind.Length > 0 && acc.UsedKinds.Contains(kind)) return pre.Length > 0 ? "already_pre|" + Proto.Q(pre) : "already_etc";
+        if (kind.Length > 0 && acc.UsedKinds.Contains(kind)) // already_pre names the pre-registration coupon used before
+            return pre.Length > 0 ? "already_pre|" + Proto.Q((string)State.D["coupons"].First(x => (string)x["kind"] == kind && acc.UsedCoupons.Contains((string)x["code"]))["pre"]) : "already_etc";
         acc.UsedCoupons.Add(code);
         if (kind.Length > 0) acc.UsedKinds.Add(kind);
         State.AddMail(acc, cp["mail"]);

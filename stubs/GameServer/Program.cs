@@ -53,13 +53,15 @@ static class Program
 
     public static void Log(string line) { lock (logLock) Console.WriteLine(Proto.OneLine(line)); }
 
-    static int Main()
+    // args: an optional data file to seed from instead of data.json beside the program.
+    static int Main(string[] args)
     {
         string dir = AppContext.BaseDirectory;
         var bs = JObject.Parse(File.ReadAllText(Path.Combine(dir, "BuildSettings.json")));
         int port = (int)bs["ServerPort"];
         ServerChunk = (int)bs["ServerChunk"];
-        State.Load(Path.Combine(dir, "data.json"));
+        State.Load(args.Length > 0 ? args[0] : Path.Combine(dir, "data.json"));
+        if (State.D["web"] != null) WebHost.Start((string)State.D["web"], Path.Combine(dir, "www"));
 
         int ok = 0;
         foreach (var ip in new[] { IPAddress.Loopback, IPAddress.IPv6Loopback })

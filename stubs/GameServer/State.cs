@@ -42,6 +42,8 @@ static class State
         foreach (JObject i in D["items"]) Items[(int)i["id"]] = i;
         foreach (JObject p in D["price_db"]["rows"]) Prices[(int)p["uid"]] = p;
         NextName = (int)D["my_name"]["first"];
+        foreach (var a in D["accounts"] ?? new JArray()) NewAccount((string)a["uid"]).PassHash = (string)a["pass"]; // accounts known at start (uid, pass hash)
+        foreach (var a in D["accounts"] ?? new JArray()) foreach (var l in (JObject)a["social"] ?? new JObject()) Accounts[(string)a["uid"]].Social[l.Key] = (string)l.Value; // linked social ids
     }
 
     public static string Now() => DateTime.Now.ToString("yyyy-MM-dd-HH-mm");

@@ -1,6 +1,12 @@
 // Stand-in for Unity's Android bridge (UnityEngine.AndroidJavaObject / AndroidJavaClass) with the few Java classes the game names:
-// the Unity activity, the install-referrer receiver and the OneStore billing adapter. They answer through UnitySendMessage, as on a phone.
+// the Unity activity (its package manager and launching other apps), the install-referrer receiver and the OneStore billing adapter.
+// They answer through UnitySendMessage, as on a phone. What the phone holds is in files under
+// persistentDataPath/PluginStandIns: packages.list (the other apps installed, one package a line) and install_referrer (what the
+// store's install broadcast left; none for a build installed outside a store).
+// OneStore: no payment is made, except one a test pays for through the test hook described in Billing.cs.
 using System;
+using System.IO;
+using System.Linq;
 using Newtonsoft.Json.Linq;
 
 namespace UnityEngine
@@ -14,6 +20,7 @@ namespace UnityEngine
         public AndroidJavaObject(string className, params object[] args) { this.className = className; ctorArgs = args ?? new object[0]; JavaSide.Construct(this); }
 
         public void Call(string methodName, params object[] args) { JavaSide.Invoke(this, methodName, args ?? new object[0], false); }
+        public T Call<T>(string methodName, params object[] args) { return Cast<T>(JavaSide.Invoke(this, methodName, args ?? new object[0], false)); }
         public void CallStatic(string methodName, params object[] args) { JavaSide.Invoke(this, methodName, args ?? new object[0], true); }
         public T GetStatic<T>(string fieldName) { return Cast<T>(JavaSide.GetStatic(this, fieldName)); }
 
@@ -35,6 +42,9 @@ namespace UnityEngine
         const string UnityPlayer = "com.unity3d.player.UnityPlayer";
         const string Referrer = "com.pelnono.skeleton.androidnativelibrary.InstallReferrerReceiver";
         const string OneStore = "com.onestore.iap.unity.RequestAdapter";
+        const string Activity = "com.unity3d.player.UnityPlayerActivity";
+        const string PackageManager = "android.content.pm.PackageManager";
+        const string Intent = "android.content.Intent";
 
         static AndroidJavaObject activity;
 
@@ -46,7 +56,7 @@ namespace UnityEngine
         public static object GetStatic(AndroidJavaObject o, string field)
         {
             if (o.className == UnityPlayer && field == "currentActivity")
-                return activity ?? (activity = new AndroidJavaObject("com.unity3d.player.UnityPlayerActivity"));
+                return activity ?? (activity = new AndroidJavaObject(Activity));
             return Unknown(o, field);
         }
 
@@ -56,11 +66,29 @@ namespace UnityEngine
             {
                 case UnityPlayer + ".UnitySendMessage": SendMessage(Arg(args, 0), Arg(args, 1), Arg(args, 2)); return null;
                 case Referrer + ".setContext": return null;
-                // No install broadcast reaches a build installed outside the store: the saved referrer is empty.
-                case Referrer + ".getReferrerString": SendMessage(Arg(args, 0), Arg(args, 1), ""); return null;
+                case Referrer + ".getReferrerString":
+                    {
+                        string saved = PhoneFile("install_referrer");
+                        SendMessage(Arg(args, 0), Arg(args, 1), File.Exists(saved) ? File.ReadAllText(saved).Trim() : "");
+                        return null;
+                    }
+                case Activity + ".getPackageManager": return new AndroidJavaObject(PackageManager);
+                case PackageManager + ".getLaunchIntentForPackage":
+                    {
+                        string list = PhoneFile("packages.list");
+                        bool installed = File.Exists(list) && File.ReadAllLines(list).Any(l => l.Trim() == Arg(args, 0));
+                        return installed ? new AndroidJavaObject(Intent, Arg(args, 0)) : null;
+                    }
+                case Activity + ".startActivity":
+                    Console.Out.WriteLine("[Launch] " + Arg((args.Length > 0 ? args[0] as AndroidJavaObject : null)?.ctorArgs, 0));
+                    Console.Out.Flush();
+                    return null;
                 case OneStore + ".requestProductInfo": return OneStoreCommand(o, "request_product_info");
                 case OneStore + ".requestPurchaseHistory": return OneStoreCommand(o, "request_purchase_history");
                 case OneStore + ".requestPayment":
+                    if (TestPayments.Take(Arg(args, 1), out int price)) return OneStorePaid(o, Arg(args, 1), price);
+                    Console.Out.WriteLine("[OneStore] " + Arg(args, 1) + ": not paid");   // what OneStore's payment screen tells the player
+                    Console.Out.Flush();
                     // There is no OneStore client on this device: the payment is never made.
                     SendMessage(Arg(o.ctorArgs, 0), "PaymentError", new JObject
                     {
@@ -84,11 +112,32 @@ namespace UnityEngine
             return null;
         }
 
+        // A payment a test made (Billing.cs test hook): the receipt of that one product at that price.
+        static object OneStorePaid(AndroidJavaObject o, string productId, int price)
+        {
+            string txid = "TX" + Guid.NewGuid().ToString("N");
+            Console.Out.WriteLine("[OneStore] " + productId + ": paid");
+            Console.Out.Flush();
+            SendMessage(Arg(o.ctorArgs, 0), "PaymentResponse", new JObject
+            {
+                ["method"] = "request_payment",
+                ["result"] = new JObject
+                {
+                    ["code"] = "0000", ["message"] = "", ["txid"] = txid,
+                    ["receipt"] = Convert.ToBase64String(System.Text.Encoding.UTF8.GetBytes(productId + ":" + price + ":" + txid)),
+                    ["count"] = 1, ["product"] = new JArray(new JObject { ["id"] = productId, ["price"] = price.ToString() }),
+                },
+            }.ToString(Newtonsoft.Json.Formatting.None));
+            return null;
+        }
+
         static object Unknown(AndroidJavaObject o, string member)
         {
             Debug.LogWarning("[Java] no such member here: " + o.className + "." + member);
             return null;
         }
+
+        static string PhoneFile(string name) { return Path.Combine(Application.persistentDataPath, "PluginStandIns", name); }
 
         static string Arg(object[] args, int i) { return args != null && i < args.Length && args[i] != null ? args[i].ToString() : ""; }
 

@@ -1,4 +1,5 @@
-// Stand-in for the Google Mobile Ads Unity plug-in (GoogleMobileAds.Api): ad requests and banner views that "load" locally.
+// Stand-in for the Google Mobile Ads Unity plug-in (GoogleMobileAds.Api): ad requests, banner views that "load" locally, and the
+// interstitial and rewarded video ads, shown on the phone's full-screen ad view (AdScreen).
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -93,5 +94,90 @@ namespace GoogleMobileAds.Api
         }
 
         public override string ToString() { return "[Banner " + AdUnitId + " " + Size + " " + Position + (IsShown && IsLoaded ? " shown" : " hidden") + "]"; }
+    }
+
+    // An interstitial: loads on the next frame (fails without an ad unit id), shows once for a second; a click on it leaves the app.
+    public class InterstitialAd
+    {
+        public event EventHandler<EventArgs> OnAdLoaded;
+        public event EventHandler<AdFailedToLoadEventArgs> OnAdFailedToLoad;
+        public event EventHandler<EventArgs> OnAdOpening;
+        public event EventHandler<EventArgs> OnAdClosed;
+        public event EventHandler<EventArgs> OnAdLeavingApplication;
+
+        readonly string adUnitId;
+        bool loaded, destroyed, test;
+
+        public InterstitialAd(string adUnitId) { this.adUnitId = adUnitId; }
+
+        public void LoadAd(AdRequest request)
+        {
+            PluginLoop.Post(() =>
+            {
+                if (destroyed) return;
+                if (string.IsNullOrEmpty(adUnitId)) { OnAdFailedToLoad?.Invoke(this, new AdFailedToLoadEventArgs { Message = "Invalid ad unit id" }); return; }
+                loaded = true; test = request.TestDevices.Count > 0;
+                OnAdLoaded?.Invoke(this, EventArgs.Empty);
+            });
+        }
+
+        public bool IsLoaded() { return loaded && !destroyed; }
+
+        public void Show()
+        {
+            if (!IsLoaded()) return;
+            loaded = false;
+            AdScreen.Open(test ? "AdMob Test Ad (interstitial)" : "AdMob interstitial ad", 1f,
+                () => OnAdOpening?.Invoke(this, EventArgs.Empty),
+                () => OnAdLeavingApplication?.Invoke(this, EventArgs.Empty),
+                completed => OnAdClosed?.Invoke(this, EventArgs.Empty));
+        }
+
+        public void Destroy() { destroyed = true; }
+    }
+
+    public class Reward : EventArgs { }
+
+    // The rewarded video (one per app): loads on the next frame, plays for two seconds; OnAdRewarded only when watched to the end.
+    public class RewardBasedVideoAd
+    {
+        public static readonly RewardBasedVideoAd Instance = new RewardBasedVideoAd();
+
+        public event EventHandler<EventArgs> OnAdLoaded;
+        public event EventHandler<AdFailedToLoadEventArgs> OnAdFailedToLoad;
+        public event EventHandler<EventArgs> OnAdOpening;
+        public event EventHandler<Reward> OnAdRewarded;
+        public event EventHandler<EventArgs> OnAdClosed;
+        public event EventHandler<EventArgs> OnAdLeavingApplication;
+
+        bool loaded, test;
+
+        RewardBasedVideoAd() { }
+
+        public void LoadAd(AdRequest request, string adUnitId)
+        {
+            PluginLoop.Post(() =>
+            {
+                if (string.IsNullOrEmpty(adUnitId)) { OnAdFailedToLoad?.Invoke(this, new AdFailedToLoadEventArgs { Message = "Invalid ad unit id" }); return; }
+                loaded = true; test = request.TestDevices.Count > 0;
+                OnAdLoaded?.Invoke(this, EventArgs.Empty);
+            });
+        }
+
+        public bool IsLoaded() { return loaded; }
+
+        public void Show()
+        {
+            if (!loaded) return;
+            loaded = false;
+            AdScreen.Open(test ? "AdMob Test Ad (rewarded video)" : "AdMob rewarded video ad", 2f,
+                () => OnAdOpening?.Invoke(this, EventArgs.Empty),
+                () => OnAdLeavingApplication?.Invoke(this, EventArgs.Empty),
+                completed =>
+                {
+                    if (completed) OnAdRewarded?.Invoke(this, new Reward());
+                    OnAdClosed?.Invoke(this, EventArgs.Empty);
+                });
+        }
     }
 }

@@ -1,6 +1,6 @@
 // Stand-in for VoxelBusters Native Plugins: SingletonPattern, NPBinding and its GameServices (a local Google Play Games user,
-// achievements and leaderboards kept in memory), NotificationService (scheduled local notifications kept), Sharing and UI
-// (share sheet, toasts and alert dialogs printed on stdout).
+// achievements and leaderboards kept in memory), NotificationService (scheduled local notifications kept and posted when due),
+// Sharing and UI (notifications, share sheet, toasts and alert dialogs printed on stdout).
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -65,6 +65,7 @@ namespace VoxelBusters.NativePlugins
         public abstract bool IsAuthenticated { get; }
         public abstract void Authenticate(Action<bool, string> onCompletion);
         public abstract void SignOut(Action<bool, string> onCompletion);
+        public abstract void GetImageAsync(Action<Texture2D, string> onCompletion);
     }
 
     public abstract class Achievement
@@ -101,6 +102,18 @@ namespace VoxelBusters.NativePlugins
             public override void SignOut(Action<bool, string> onCompletion)
             {
                 PluginLoop.Post(() => { bool was = authenticated; authenticated = false; onCompletion?.Invoke(was, was ? null : NotAuthenticated); });
+            }
+
+            // The player's picture: a local player has none, so the blank placeholder.
+            public override void GetImageAsync(Action<Texture2D, string> onCompletion)
+            {
+                PluginLoop.Post(() =>
+                {
+                    if (!authenticated) { onCompletion?.Invoke(null, NotAuthenticated); return; }
+                    var texture = new Texture2D(2, 2);
+                    texture.LoadImage(System.IO.File.ReadAllBytes(new Uri(PluginLoop.BlankImageUrl).LocalPath));
+                    onCompletion?.Invoke(texture, null);
+                });
             }
         }
 
@@ -195,13 +208,15 @@ namespace VoxelBusters.NativePlugins
         public class AndroidSpecificProperties { public string ContentTitle; public string Tag; }
     }
 
-    // The phone's notification centre: keeps the scheduled local notifications.
+    // The phone's notification centre: keeps the scheduled local notifications and posts each when its time comes
+    // ("[Notification] title: text" on stdout, as the status bar lists it).
     public class NotificationService
     {
         public bool IsRegisteredForRemoteNotifications { get; private set; }
         public NotificationType RegisteredTypes { get; private set; }
         readonly Dictionary<string, CrossPlatformNotification> scheduled = new Dictionary<string, CrossPlatformNotification>();
         int nextId;
+        bool watching;
 
         public void RegisterNotificationTypes(NotificationType types) { RegisteredTypes = types; }
 
@@ -210,7 +225,19 @@ namespace VoxelBusters.NativePlugins
             string id = (++nextId).ToString();
             scheduled[id] = notification;
             Debug.Log("[NotificationService] scheduled " + id + " at " + notification.FireDate + ": " + notification.AlertBody);
+            if (!watching) { watching = true; PluginLoop.Post(PostDue); }
             return id;
+        }
+
+        void PostDue()
+        {
+            foreach (var due in scheduled.Where(p => p.Value.FireDate <= DateTime.Now).ToList())
+            {
+                scheduled.Remove(due.Key);
+                Console.Out.WriteLine("[Notification] " + (due.Value.AndroidProperties != null ? due.Value.AndroidProperties.ContentTitle : "") + ": " + due.Value.AlertBody);
+                Console.Out.Flush();
+            }
+            if (scheduled.Count > 0) PluginLoop.Post(PostDue); else watching = false;
         }
 
         public void CancelLocalNotification(string id) { scheduled.Remove(id); }
@@ -264,9 +291,11 @@ public class NPBinding : SingletonPattern<NPBinding>
     static NotificationService notificationService;
     static UI ui;
     static Sharing sharing;
+    static Billing billing;
 
     public static GameServices GameServices { get { return gameServices ?? (gameServices = new GameServices()); } }
     public static NotificationService NotificationService { get { return notificationService ?? (notificationService = new NotificationService()); } }
     public static UI UI { get { return ui ?? (ui = new UI()); } }
     public static Sharing Sharing { get { return sharing ?? (sharing = new Sharing()); } }
+    public static Billing Billing { get { return billing ?? (billing = new Billing()); } }
 }

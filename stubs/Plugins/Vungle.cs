@@ -1,20 +1,14 @@
-// Stand-in for the Vungle Unity SDK (global Vungle, AdFinishedEventArgs): a video ad that is always cached after init and "plays" over two frames.
+// Stand-in for the Vungle Unity SDK (global Vungle, AdFinishedEventArgs): a video ad that is always cached after init and plays for
+// two seconds on the phone's full-screen ad view (AdScreen); closed before its end, the view is not completed.
 using System;
-using UnityEngine;
 
 public class AdFinishedEventArgs : EventArgs
 {
-    public bool WasCallToActionClicked { get; set; }
     public bool IsCompletedView { get; set; }
-    public double TimeWatched { get; set; }
-    public double TotalDuration { get; set; }
 }
 
 public class Vungle
 {
-    // Hosts/tests: set false to make the next ad be closed before its end (reset after each play).
-    public static bool NextViewCompleted = true;
-
     public static event Action onAdStartedEvent;
     public static event Action<AdFinishedEventArgs> onAdFinishedEvent;
     public static event Action<bool> adPlayableEvent;
@@ -34,26 +28,21 @@ public class Vungle
 
     public static bool isAdvertAvailable() { return initialized && cached && !playing; }
 
-    // Start on the next frame, finish on the one after; then the next ad is cached.
+    // Plays on the ad view; when it closes, the next ad is cached.
     public static void playAd(bool incentivized = false, string user = "", int orientation = 6)
     {
         if (!isAdvertAvailable()) { Log("playAd: no ad available"); return; }
         playing = true; cached = false;
-        bool completed = NextViewCompleted;
-        NextViewCompleted = true;
-        PluginLoop.Post(() =>
-        {
-            adPlayableEvent?.Invoke(false);
-            onAdStartedEvent?.Invoke();
-            Debug.Log("[Vungle] playing a video ad" + (incentivized ? " (incentivized)" : ""));
-            PluginLoop.Post(() =>
+        AdScreen.Open("Vungle video ad" + (incentivized ? " (incentivized)" : ""), 2f,
+            () => { adPlayableEvent?.Invoke(false); onAdStartedEvent?.Invoke(); },
+            null,
+            completed =>
             {
                 playing = false;
-                onAdFinishedEvent?.Invoke(new AdFinishedEventArgs { IsCompletedView = completed, TimeWatched = completed ? 15 : 3, TotalDuration = 15 });
+                onAdFinishedEvent?.Invoke(new AdFinishedEventArgs { IsCompletedView = completed });
                 cached = true;
                 adPlayableEvent?.Invoke(true);
             });
-        });
     }
 
     public static void onPause() { Log("onPause"); }

@@ -39,17 +39,12 @@ public class WPresage
 
     public static bool CanShow() { return !string.IsNullOrEmpty(apiKey) && loaded; }
 
-    // Shows the loaded ad: OnAdDisplayed, then OnAdClosed on the next frame.
+    // Shows the loaded ad on the phone's ad view (AdScreen) for a second: OnAdDisplayed, then OnAdClosed.
     public static void AdToServe(IADHandler handler)
     {
         if (string.IsNullOrEmpty(apiKey)) { PluginLoop.Post(() => handler?.OnAdError(ErrorNotStarted)); return; }
         if (!loaded) { PluginLoop.Post(() => handler?.OnAdNotAvailable()); return; }
         loaded = false;
-        PluginLoop.Post(() =>
-        {
-            Debug.Log("[Presage] showing an interstitial ad");
-            handler?.OnAdDisplayed();
-            PluginLoop.Post(() => handler?.OnAdClosed());
-        });
+        AdScreen.Open("Ogury interstitial ad", 1f, () => handler?.OnAdDisplayed(), null, completed => handler?.OnAdClosed());
     }
 }

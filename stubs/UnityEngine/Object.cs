@@ -59,7 +59,8 @@ namespace UnityEngine
     }
     [AttributeUsage(AttributeTargets.Class)] public sealed class ExecuteInEditMode : Attribute { }
 
-    // Copies objects the way Unity's serialiser does for Instantiate.
+    // Copies objects the way Unity's serialiser does for Instantiate ([Serializable]/[NonSerialized] flags read as Unity does).
+#pragma warning disable SYSLIB0050
     internal static class Cloner
     {
         public static Object Clone(Object original, Transform parent, bool worldStays, bool keepWorld)
@@ -127,7 +128,7 @@ namespace UnityEngine
                 for (var b = t; b != null && b != typeof(Object) && b != typeof(object); b = b.BaseType)
                     foreach (var f in b.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
                     {
-                        if (f.IsNotSerialized || f.IsInitOnly || f.IsLiteral) continue;
+                        if ((f.Attributes & FieldAttributes.NotSerialized) != 0 || f.IsInitOnly || f.IsLiteral) continue;
                         if (!f.IsPublic && f.GetCustomAttribute<SerializeField>() == null) continue;
                         if (!Serializable(f.FieldType, 0)) continue;
                         list.Add(f);
@@ -146,7 +147,7 @@ namespace UnityEngine
             if (t.IsInterface || t.IsAbstract || typeof(Delegate).IsAssignableFrom(t) || t.IsPointer) return false;
             if (t.Namespace == "UnityEngine" && t.IsValueType) return true;
             if (t.Namespace != null && t.Namespace.StartsWith("System")) return false;
-            return t.IsSerializable && !t.IsGenericTypeDefinition;
+            return (t.Attributes & TypeAttributes.Serializable) != 0 && !t.IsGenericTypeDefinition;
         }
 
         static void CopyFields(object src, object dst, Dictionary<Object, Object> map, int depth = 0)
@@ -186,4 +187,5 @@ namespace UnityEngine
             return copy;
         }
     }
+#pragma warning restore SYSLIB0050
 }

@@ -19,8 +19,9 @@ public sealed class Proc : IDisposable
 
     Proc(string project, string dll, string home, string lang, string args)
     {
-        if (holders++ == 0) gate = Lock();
-        var dir = Path.Combine(Root, project, "bin", "Debug", "net10.0");
+        if (holders == 0) gate = Lock();
+        holders++;
+        var dir = Path.IsPathRooted(project) ? project : Path.Combine(Root, project, "bin", "Debug", "net10.0");
         var info = new ProcessStartInfo("dotnet", dll + ".dll " + args)
         {
             WorkingDirectory = dir, RedirectStandardInput = true, RedirectStandardOutput = true, RedirectStandardError = true,
@@ -40,16 +41,32 @@ public sealed class Proc : IDisposable
     // A fresh home (PlayerPrefs, saved data) per test unless one is handed on to play a "next start".
     public static string NewHome() { var d = Path.Combine(Path.GetTempPath(), "mazerunner-" + Guid.NewGuid().ToString("N")); Directory.CreateDirectory(d); return d; }
 
-    public static Proc Server(string home = null)
+    // data: an optional data file seeding the server instead of its data.json.
+    public static Proc Server(string home = null, string data = null)
     {
-        var s = new Proc("stubs/GameServer", "GameServer", home ?? NewHome(), "C.UTF-8", "");
+        var s = new Proc("stubs/GameServer", "GameServer", home ?? NewHome(), "C.UTF-8", data == null ? "" : "\"" + data + "\"");
         s.WaitOutput("listening on", 60);
         return s;
     }
 
-    public static Proc Player(string home, string lang = "ko_KR.UTF-8", string scene = "")
+    // dir: a copy of the player's folder (PlayerCopy) to run instead of the built one.
+    public static Proc Player(string home, string lang = "ko_KR.UTF-8", string scene = "", string dir = null)
     {
-        return new Proc("player", "player", home, lang, scene);
+        return new Proc(dir ?? "player", "player", home, lang, scene);
+    }
+
+    // A copy of the player's folder, for a test that runs it with other settings (its Assets/Resources/Settings/*.json).
+    public static string PlayerCopy()
+    {
+        var from = Path.Combine(Root, "player", "bin", "Debug", "net10.0");
+        var to = Path.Combine(NewHome(), "player");
+        foreach (var f in Directory.GetFiles(from, "*", SearchOption.AllDirectories))
+        {
+            var t = Path.Combine(to, Path.GetRelativePath(from, f));
+            Directory.CreateDirectory(Path.GetDirectoryName(t));
+            File.Copy(f, t);
+        }
+        return to;
     }
 
     public string Output { get { lock (output) return output.ToString(); } }

@@ -123,7 +123,7 @@ public class SceneMain : MonoBehaviour, MonoBehaviour_Event
                 SceneManager.LoadScene("CiScene");
                 break;
             case "ok_탈퇴한다":
-                Make_Popup(m_PopupLeaveAccount);
+                Make_Popup(m_PopupLeaveAccount, true); // 확인 팝업이 아직 닫히는 중
                 break;
             case "ok_문의한다":
                 break;
@@ -810,7 +810,17 @@ public class SceneMain : MonoBehaviour, MonoBehaviour_Event
 
     public void Show_Attendence()
     {
-        SetState(UI_STATE.READY_TOUCH);
+        switch (STD.I.m_isView_MainAttendance)
+        {
+            case VIEW_STATE.NONE:
+                Make_Popup(m_PopupAttendance).GetComponent<ScriptPopupAttendance>().Init_Callback(this, "CallBack", "ok_출석보상팝업종료");
+                STD.I.m_isView_MainAttendance = VIEW_STATE.SHOWING;
+                break;
+            case VIEW_STATE.OPENED:
+                SetState(UI_STATE.READY_TOUCH);
+                break;
+            default: break;
+        }
     }
 
     /// <summary>

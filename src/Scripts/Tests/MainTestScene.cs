@@ -153,7 +153,7 @@ public class MainTestScene : MonoBehaviour
     public void OnSaveLocalButtonClicked()
     {
         Debug.Log("OnSaveLocalButtonClicked");
-        string downloadUrl = "http://assets.example/ps/";
+        string downloadUrl = G.BuildSettings.LinkUrl_DOWNLOAD;
         string downloadBasePath = "Data/";
         string downloadFileName = "VersionTable.csv";
         StartCoroutine(ProcessSaveLocal(Path.Combine(downloadUrl, downloadFileName), Path.Combine(downloadBasePath, downloadFileName)));
@@ -590,6 +590,6 @@ public class MainTestScene : MonoBehaviour
     public void OnLoadMainSceneButtonClicked()
     {
         Debug.Log("OnLoadMainSceneButtonClicked");
-        SceneManager.LoadScene("MainScene_guide");
+        SceneManager.LoadScene("MainScene");
     }
 }

@@ -1,9 +1,9 @@
 using System;
 
 public class DailyQuestData {
-	public DateTime[] clearTime;
-	public string[] timeString;		// saved form of clearTime
-	public int[] starGet;
+	public DateTime[] clearTime = new DateTime[4];
+	public string[] timeString = new string[4];		// saved form of clearTime
+	public int[] starGet = new int[4];
 	public bool LoadDone;
 
 	public bool CanQuestPlay(int index) {

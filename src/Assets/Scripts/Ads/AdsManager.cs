@@ -82,6 +82,7 @@ public class AdsManager : MonoBehaviour, MonoBehaviour_Event
         if (Application.isMobilePlatform == true)
         {
             UnityAds.Init();
+            OguryAd.Init();
         }
 
         if (G.BuildSettings.IsAdColonyOnly == true)

@@ -43,9 +43,9 @@ public class AndroidNativeObject : MonoBehaviour
                 callbackAction(referrerString);
             }
         }
-        else
+        else if (callbackAction != null)
         {
-            ReceiveInstallReferrerString(null);
+            callbackAction(null);
         }
     }
 

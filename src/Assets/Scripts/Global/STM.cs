@@ -303,6 +303,9 @@ public class STM
         case MSG_TYPE.SERVER_MSG_DB_MAINTENANCE:
             _text = "서버 점검중\n" + _msg.NextToken();
             break;
+        case MSG_TYPE.SERVER_MSG_TRADE_SMALL_HEART2:    // 광고 보상(heart2) 소진
+            _text = "오늘의 광고 보상을 모두 받았습니다.";
+            break;
         default:
             return;
         }
@@ -578,7 +581,7 @@ public class STM
     {
         Debug.Log("[Load_Texture - 인터넷 경로] : " + _textureUrl);
 
-        string _findPath = Path.Combine(PathHelper.persistentDataPath, "Banner/" + _textureUrl.GetHashCode());
+        string _findPath = Path.Combine(PathHelper.persistentDataPath, "Banner/" + Net_ST.I.GetHash(_textureUrl)); // same name every run (string.GetHashCode is not)
         Texture2DResult _textureResult = new Texture2DResult();
 
         Debug.Log("[Load_Texture - 저장 경로] : " + _findPath);

@@ -34,7 +34,7 @@ public class ScriptPopupLeaveAccount : MonoBehaviour, MonoBehaviour_Event {
         switch (_type)
         {
         case "ok_프로그램리셋":
-            SceneManager.LoadScene("CI");
+            SceneManager.LoadScene("CiScene");
             Close();
             break;
         }

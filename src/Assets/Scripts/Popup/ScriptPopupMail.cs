@@ -270,6 +270,7 @@ public class ScriptPopupMail : MonoBehaviour, MonoBehaviour_Event {
                 temp_data.mail_id = mail_id;
                 temp_data.date = DateTime.ParseExact(msg.NextToken(), "yyyy-MM-dd-HH-mm", CultureInfo.InvariantCulture);
                 temp_data.is_new = bool.Parse(msg.NextToken());
+                if (temp_data.is_new) tmp_isNew++;
 
                 temp_data.sender_id = msg.NextToken();
                 temp_data.sender_nick = msg.NextToken();

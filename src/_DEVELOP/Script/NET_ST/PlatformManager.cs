@@ -22,7 +22,7 @@ public class PlatformManager : MonoBehaviour
 
         Game = GameService;
 
-        GameType = ServiceType.Google;
+        GameType = GameService.GetServiceType();
         StoreType = "google";
 
 
@@ -43,7 +43,7 @@ public class PlatformManager : MonoBehaviour
 
     public bool IsAuth(ServiceType serviceType)
     {
-        return _authMap[serviceType].IsAuth();
+        return _authMap.ContainsKey(serviceType) && _authMap[serviceType].IsAuth();
     }
 
     public string GetId(ServiceType serviceType)
@@ -59,9 +59,9 @@ public class PlatformManager : MonoBehaviour
         }
         _isLoginProcessing = true;
 
-        var auth = _authMap[serviceType];
-
-        yield return StartCoroutine(auth.ProcessAuth(authResult));
+        IAuthBase auth; // a service this phone lacks (Game Center on Android): sign-in fails
+        if (_authMap.TryGetValue(serviceType, out auth))
+            yield return StartCoroutine(auth.ProcessAuth(authResult));
 
         _isLoginProcessing = false;
     }

@@ -197,7 +197,7 @@ public void Awake()
     public IEnumerator ProcessCheckPurchased(string productKey, System.Action<bool> completeAction = null)
     {
         productKey = G.GameSettings.InAppProductTable[productKey].PlatformSku;
-        _resultRestoreAction = null;
+        _resultRestoreAction = obj => { if (completeAction != null) { completeAction(false); } completeAction = null; }; // not in the history, or no history: not purchased
         _restoreAction = obj => {
             if (obj.InAppProductKey.Equals(productKey)) {
                 if (completeAction != null) {

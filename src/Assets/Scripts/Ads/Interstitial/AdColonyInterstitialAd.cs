@@ -1,54 +1,68 @@
 using System;
 using System.Collections;
 
-// AdColony interstitial: no ad is loaded yet; a show reports failure.
+// AdColony interstitial (Beltenex publishers), through CustomAdColonyAd.
 public class AdColonyInterstitialAd : BaseInterstitialAd
 {
     //---------------------------------------------------------------------------------------------------
     public override void Init()
     {
+        if (IsInitialized == true)
+        {
+            return;
+        }
+
         IsInitialized = true;
+        G.Ads.AdColonyAd.Init();
     }
 
     //---------------------------------------------------------------------------------------------------
     public override bool IsAvailable()
     {
-        return false;
+        return G.Ads.AdColonyAd.IsInitialized;
     }
 
     //---------------------------------------------------------------------------------------------------
     public override bool IsReady()
     {
-        return false;
+        return G.Ads.AdColonyAd.IsInitialized;
     }
 
     //---------------------------------------------------------------------------------------------------
     public override bool IsPlaying()
     {
-        return false;
+        return G.Ads.AdColonyAd.IsPlaying();
     }
 
     //---------------------------------------------------------------------------------------------------
     public override void Load(Action completeAction = null)
     {
+        // the ad is requested when shown
+        if (completeAction != null)
+        {
+            completeAction();
+        }
     }
 
     //---------------------------------------------------------------------------------------------------
     public override IEnumerator ProcessLoad(Action completeAction = null)
     {
+        Load(completeAction);
         yield break;
     }
 
     //---------------------------------------------------------------------------------------------------
     public override void Show(string place = "", Action<bool> completeAction = null)
     {
-        completeAction.InvokeIfNotNull(false);
+        G.Ads.StartCoroutine(ProcessShow(place, completeAction));
     }
 
     //---------------------------------------------------------------------------------------------------
     public override IEnumerator ProcessShow(string place = "", Action<bool> completeAction = null)
     {
-        completeAction.InvokeIfNotNull(false);
-        yield break;
+        yield return G.Ads.StartCoroutine(G.Ads.AdColonyAd.ProcessPlay(CustomAdColonyAd.AdType.Interstitial, place, delegate (RewardAdResult result)
+        {
+            completeAction.InvokeIfNotNull(result.IsSuccess);
+        }));
     }
 }

@@ -58,7 +58,7 @@ public class OguryInterstitialAd : BaseInterstitialAd
     //---------------------------------------------------------------------------------------------------
     public override void Show(string place = "", Action<bool> completeAction = null)
     {
-        G.Ads.StartCoroutine(ProcessShow(place, null));
+        G.Ads.StartCoroutine(ProcessShow(place, completeAction));
     }
 
     //---------------------------------------------------------------------------------------------------

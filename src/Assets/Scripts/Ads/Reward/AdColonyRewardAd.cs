@@ -1,36 +1,43 @@
 using System;
 using System.Collections;
 
-// AdColony reward video: no ad is loaded yet; a show reports failure.
+// AdColony reward video (Beltenex publishers), through CustomAdColonyAd.
 public class AdColonyRewardAd : BaseRewardAd
 {
     //---------------------------------------------------------------------------------------------------
     public override void Init()
     {
+        if (IsInitialized == true)
+        {
+            return;
+        }
+
         IsInitialized = true;
+        G.Ads.AdColonyAd.Init();
     }
 
     //---------------------------------------------------------------------------------------------------
     public override bool IsAvailable()
     {
-        return false;
+        return G.Ads.AdColonyAd.IsInitialized;
     }
 
     //---------------------------------------------------------------------------------------------------
     public override bool IsReady()
     {
-        return false;
+        return G.Ads.AdColonyAd.IsInitialized;
     }
 
     //---------------------------------------------------------------------------------------------------
     public override bool IsPlaying()
     {
-        return false;
+        return G.Ads.AdColonyAd.IsPlaying();
     }
 
     //---------------------------------------------------------------------------------------------------
     public override void Load()
     {
+        // the ad is requested when shown
     }
 
     //---------------------------------------------------------------------------------------------------
@@ -42,13 +49,12 @@ public class AdColonyRewardAd : BaseRewardAd
     //---------------------------------------------------------------------------------------------------
     public override void Show(Action<RewardAdResult> rewardedAction, string place = "")
     {
-        rewardedAction.InvokeIfNotNull(new RewardAdResult(false, false));
+        G.Ads.StartCoroutine(ProcessShow(rewardedAction, place));
     }
 
     //---------------------------------------------------------------------------------------------------
     public override IEnumerator ProcessShow(Action<RewardAdResult> rewardedAction, string place = "")
     {
-        rewardedAction.InvokeIfNotNull(new RewardAdResult(false, false));
-        yield break;
+        yield return G.Ads.StartCoroutine(G.Ads.AdColonyAd.ProcessPlay(CustomAdColonyAd.AdType.RewardAd, place, rewardedAction));
     }
 }

@@ -62,6 +62,7 @@ public class BuildSettings
     public string LinkUrl_EN_PRIVACY;     // 영어 개인정보 취급 방침
     public string LinkUrl_Media_FACEBOOK;    // 미디어 페이스북
     public string LinkUrl_Media_YOUTUBE;    // 미디어 유튜브
+    public string LinkUrl_DOWNLOAD;    // test download folder (MainTestScene)
 
     //---------------------------------------------------------------------------------------------------
     // Static properties

@@ -210,12 +210,12 @@ public class GameSupportBase {
 	public virtual void ReportLeaderboardScore(string key, long value) {
 	}
 
-	public virtual void ShowLeaderboardUi(string key) {
+	public virtual void ShowLeaderboardUi(string key, Action<bool> resultAction = null) {
 	}
 	
-	public IEnumerator ProcessShowLeaderboardUi(Action<bool> resultAction = null) {
+	public IEnumerator ProcessShowLeaderboardUi(string key, Action<bool> resultAction = null) {
 		bool? isSuccess = null;
-		ShowAchievementsUi(result => {
+		ShowLeaderboardUi(key, result => {
 			isSuccess = result;
 		});
 

@@ -48,7 +48,7 @@ public class GameService : GameSupportBase, IPlatformService, IAuthBase {
 	}
 
 	public ServiceType GetServiceType() {
-		return ServiceType.Google;
+		return Application.platform == RuntimePlatform.IPhonePlayer ? ServiceType.GameCenter : ServiceType.Google;
 	}
 
 	public bool IsAuth() {
@@ -66,6 +66,11 @@ public class GameService : GameSupportBase, IPlatformService, IAuthBase {
 
 		info.Id = NPBinding.GameServices.LocalUser.Identifier;
 		info.Name = NPBinding.GameServices.LocalUser.Name;
+		info.ProfileRequest = new ProfileTextureRequest();
+		NPBinding.GameServices.LocalUser.GetImageAsync((texture, error) => {
+			info.ProfileRequest.Texture2D = texture;
+			info.ProfileRequest.IsLoaded = true;
+		});
 	}
 
 	public IEnumerator ProcessAuth(AuthResult authResult) {
@@ -152,7 +157,7 @@ public class GameService : GameSupportBase, IPlatformService, IAuthBase {
 	public override void SetAchievementValue(string key, int value) {
 		G.Platform.CheckSubmit(G.Platform.GameType, isSuccess => {
 			if (isSuccess) {
-				if (CheckAchievementCleard(key)) {
+				if (_clearedAchievements.Contains(key)) {
 					return;
 				}
 
@@ -193,7 +198,7 @@ public class GameService : GameSupportBase, IPlatformService, IAuthBase {
 	public override void SetAchievementComplete(string key) {
 		G.Platform.CheckSubmit(G.Platform.GameType, isSuccess => {
 			if (isSuccess) {
-				if (CheckAchievementCleard(key)) {
+				if (_clearedAchievements.Contains(key)) {
 					return;
 				}
 
@@ -279,11 +284,14 @@ public class GameService : GameSupportBase, IPlatformService, IAuthBase {
 		});
 	}
 
-	public override void ShowLeaderboardUi(string key) {
+	public override void ShowLeaderboardUi(string key, Action<bool> resultAction = null) {
 		G.Platform.CheckLogin(G.Platform.GameType, isSuccess => {
 			if (isSuccess) {
 				NPBinding.GameServices.ShowLeaderboardUIWithGlobalID(key, eLeaderboardTimeScope.ALL_TIME, error => {
 				});
+			}
+			if (resultAction != null) {
+				resultAction(isSuccess);
 			}
 		});
 	}

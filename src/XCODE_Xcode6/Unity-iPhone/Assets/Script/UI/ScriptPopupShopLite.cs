@@ -106,6 +106,7 @@ public class ScriptPopupShopLite : MonoBehaviour, MonoBehaviour_Event {
         m_RowBase_event.SetActive(false);
 
         m_UI_SATATE = UI_STATE.READY_TOUCH;
+        LoadInven();
     }
 
     public void CallBack(string _type)
@@ -184,6 +185,7 @@ public class ScriptPopupShopLite : MonoBehaviour, MonoBehaviour_Event {
                 m_UI_SATATE = UI_STATE.READY_TOUCH;
                 break;
             case MSG_TYPE.INVEN_NOW:
+                SetLayout();
                 m_UI_SATATE = UI_STATE.READY_TOUCH;
                 break;
             case MSG_TYPE.INVEN_BUY:
@@ -221,7 +223,38 @@ public class ScriptPopupShopLite : MonoBehaviour, MonoBehaviour_Event {
         Net_ST.I.Call_InvenNow(this);
     }
     public void SetLayout() { 
+        m_tableRepaint = true;
+        foreach(GameObject temp_go in m_dic_Items.Keys)
+        {
+            temp_go.SetActive(false);
+            Destroy(temp_go);
+        }
+        m_dic_Items.Clear();
 
+        foreach (int id in Net_ST.I.DIC_JSON_PRICE_DB.Keys)
+        {
+            JsonData price  = Net_ST.I.DIC_JSON_PRICE_DB[id];
+            int row_id      = STM.I.Table_FindRow("item", 0, id.ToString());
+            int nameType    = (int)price["buy_gem"] > 0 ? 1 : (int)price["buy_gold"] > 0 ? 0 : 2;   //보석, 코인, 하트 가격
+            int nameCost    = (int)price[nameType == 1 ? "buy_gem" : nameType == 0 ? "buy_gold" : "buy_heart"];
+            if (row_id == -1 || nameCost <= 0)
+            {
+                continue;
+            }
+
+            GameObject temp_row                             = Instantiate(m_RowBase_item) as GameObject;
+            temp_row.transform.parent                       = m_shop_0_item_table.transform;
+            temp_row.transform.localScale                   = m_shop_0_item_table.transform.localScale;
+            temp_row.name                                   = "Item_" + STM.I.Table_Text("item", 4, row_id);
+            temp_row.transform.Find("Sprite_아이콘").GetComponent<UISprite>().atlas                          = Resources.Load("NguiAtlas/" + STM.I.Table_Text("item", 2, row_id), typeof(UIAtlas)) as UIAtlas;
+            temp_row.transform.Find("Sprite_아이콘").GetComponent<UISprite>().spriteName                     = STM.I.Table_Text("item", 3, row_id);
+            temp_row.transform.Find("Sprite_정보백판").Find("Label_아이템이름").GetComponent<UILabel>().text   = STM.I.Table_Text("item", 4, row_id);
+            temp_row.transform.Find("Sprite_금액백판").Find("Sprite_아이콘").GetComponent<UISprite>().spriteName = STM.I.Table_Text("item", 3, nameType);
+            temp_row.transform.Find("Sprite_금액백판").Find("Label_금액").GetComponent<UILabel>().text          = nameCost.ToString();
+
+            m_dic_Items.Add(temp_row, price);
+            temp_row.SetActive(true);
+        }
     }
     public void SetLayout_pakage()
     {

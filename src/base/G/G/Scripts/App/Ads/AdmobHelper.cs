@@ -53,8 +53,14 @@ public static class AdmobHelper
         return _testDeviceIds.Contains(GetAdmobDeviceId());
     }
 
+    // Test builds ask AdMob for test ads on this device.
     public static AdRequest.Builder CheckRequest(AdRequest.Builder builder)
     {
+        if (BuildSettings.Build == BuildType.Test)
+        {
+            builder.AddTestDevice(AdRequest.TestDeviceSimulator);
+            builder.AddTestDevice(GetAdmobDeviceId());
+        }
         return builder;
     }
 }

@@ -208,6 +208,7 @@ public class CustomBannerAd
 
         _isActive = false; // 최초에는 not active 로 시작함.
         _isFirstLoaded = false;
+        IsEnabled = true; // until a native ad or the switch turns it off
 
         G.EventSystem.RegisterListener<OnShowAd>(OnShowAd);
 	}

@@ -56,7 +56,7 @@ public class CustomVungleAd
 
     void OnAdStartedEvent()
     {
-        G.EventSystem.Trigger<OnShowAd>(new OnShowAd { Type = CurrentAdType == CustomVungleAd.AdType.RewardAd ? AdsType.Reward : AdsType.Video, Place = Place, IsFilled = true });
+        G.EventSystem.Trigger<OnShowAd>(new OnShowAd { Type = CurrentAdType == CustomVungleAd.AdType.RewardAd ? AdsType.VungleRewardVideo : AdsType.VungleInterstitial, Place = Place, IsFilled = true });
 
         Debug.Log("123bjl: OnAdStartedEvent");
     }
@@ -65,7 +65,7 @@ public class CustomVungleAd
     {
 		if (e.IsCompletedView)
 		{
-            G.EventSystem.Trigger<OnRewardAd>(new OnRewardAd { Type = CurrentAdType == CustomVungleAd.AdType.RewardAd ? AdsType.Reward : AdsType.Video, Place = Place});
+            G.EventSystem.Trigger<OnRewardAd>(new OnRewardAd { Type = CurrentAdType == CustomVungleAd.AdType.RewardAd ? AdsType.VungleRewardVideo : AdsType.VungleInterstitial, Place = Place});
 		}
 
         CurrentAdType = CustomVungleAd.AdType.None;
@@ -95,7 +95,7 @@ public class CustomVungleAd
         // 광고 게재 여부 확인
         if (G.BuildSettings.PublisherType != PublisherType.Linevungle || !Vungle.isAdvertAvailable())
         {
-            G.EventSystem.Trigger<OnShowAd>(new OnShowAd { Type = type == CustomVungleAd.AdType.RewardAd ? AdsType.Reward : AdsType.Video, Place = place, IsFilled = false });
+            G.EventSystem.Trigger<OnShowAd>(new OnShowAd { Type = type == CustomVungleAd.AdType.RewardAd ? AdsType.VungleRewardVideo : AdsType.VungleInterstitial, Place = place, IsFilled = false });
             if (completeAction != null) { completeAction.Invoke(new RewardAdResult(false, false)); }
 
             Place = string.Empty;
