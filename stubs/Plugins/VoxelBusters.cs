@@ -90,7 +90,8 @@ namespace VoxelBusters.NativePlugins
         class Player : LocalUser
         {
             bool authenticated;
-            public override string Identifier { get { return authenticated ? "g" + PluginLoop.LocalUserId("google").Substring(0, 15) : null; } }
+            // The phone's Google account: one a phone (its data folder), so that another phone starts another game account.
+            public override string Identifier { get { return authenticated ? "g" + PluginLoop.LocalUserId("google|" + UnityEngine.Application.persistentDataPath).Substring(0, 15) : null; } }
             public override string Name { get { return authenticated ? (string.IsNullOrEmpty(Environment.UserName) ? "Local Player" : Environment.UserName) : null; } }
             public override bool IsAuthenticated { get { return authenticated; } }
 
