@@ -35,6 +35,7 @@ static partial class Display
         var sb = new StringBuilder();
         foreach (var c in go.GetComponents<Component>())
         {
+            if (c is UIWidget hidden && !hidden.enabled) continue;     // a widget switched off is not drawn
             switch (c)
             {
                 case UILabel l: sb.Append(" \"").Append((l.text ?? "").Replace("\r", "").Replace("\n", "\\n")).Append('"'); break;

@@ -1,4 +1,5 @@
-// game_scene's prefabs: the maze block with its wall sprites, the bomb, and the extra-time / extra-move / pause popups.
+// game_scene's prefabs: the maze block with its wall sprites, the bomb, the extra-time / extra-move / pause popups, and the daily
+// quest and detective popups (opened from the lobby too).
 using UnityEngine;
 
 static partial class Prefabs
@@ -56,4 +57,67 @@ static partial class Prefabs
         Ui.Button(body, "Btn_Resume", p, "Resume", "계속하기");
         Ui.CloseTween(root, p, "Closed");
     }
+
+    // Prefabs/PopupDailyQuest (DailyQuestUI): EASY, then NORMAL/HARD/HELL each with its locked and unlocked faces.
+    static void PopupDailyQuest()
+    {
+        var root = Ui.Prefab("Prefabs/PopupDailyQuest");
+        var d = root.AddComponent<DailyQuestUI>();
+        var close = root.AddComponent<PopupClose>();
+        var shadow = Ui.Sprite(root.transform, "Sprite_Shadow", "shadow");
+        d.closingTrigger = shadow.gameObject.AddComponent<UIEventTrigger>();
+        EventDelegate.Add(d.closingTrigger.onClick, new EventDelegate(close, "Close"));
+        var body = Ui.Sprite(root.transform, "Sprite_Body", "popup_frame");
+        Ui.Label(body, "Label_Title", "일일 퀘스트");
+        d.closingButton = Ui.Button(body, "Btn_Close", close, "Close").GetComponent<UIButton>();
+        d.buttonGrid = new GameObject[4];
+        string[] names = { "EASY", "NORMAL", "HARD", "HELL" };
+        for (int i = 0; i < 4; i++)
+        {
+            var b = d.buttonGrid[i] = Ui.Button(body, "Btn_" + names[i], d, "OnQuestButtonClick");
+            b.GetComponent<UIButton>().onClick[0].parameters[0].obj = b;
+            var face = b.transform;
+            if (i > 0)
+            {
+                Ui.Label(Ui.Go(b.GetComponent<UISprite>(), "Locked").transform, "Label", "LOCK");
+                face = Ui.Go(b.GetComponent<UISprite>(), "Unlocked").transform;
+            }
+            Ui.Label(face, "Label");
+            Ui.Label(Ui.Sprite(face, "star", "icon_star_01"), "text");
+        }
+    }
+
+    // Prefabs/PopupCharacter (CharacterSelectUI): the 24 detectives, the selection mark, name and perk, Buy / Equip / joined.
+    static void PopupCharacter()
+    {
+        var root = Ui.Prefab("Prefabs/PopupCharacter");
+        var c = root.AddComponent<CharacterSelectUI>();
+        var close = root.AddComponent<PopupClose>();
+        Ui.Sprite(root.transform, "Sprite_Shadow", "shadow");
+        var body = Ui.Sprite(root.transform, "Sprite_Body", "popup_frame");
+        Ui.Label(body, "Label_Title", "탐정");
+        Ui.Button(body, "Btn_Close", close, "Close");
+        c.characterGrid = Ui.Go(body, "Grid");
+        c.characterGrid.AddComponent<UIGrid>().maxPerLine = 6;
+        for (int i = 0; i < 24; i++)
+        {
+            var b = Ui.Button(c.characterGrid.transform, "Character_" + i.ToString("D2"), c, "OnClick");
+            b.GetComponent<UISprite>().spriteName = "cha_" + i.ToString("D2");
+            b.GetComponent<UIButton>().onClick[0].parameters[0].obj = b;
+        }
+        c.onClickBG = Ui.Sprite(body, "Sprite_Selected", "select_bg").gameObject;
+        c.lblName = Ui.Label(body, "Label_Name");
+        c.lblExplanation = Ui.Label(body, "Label_Effect");
+        c.charPirce = Ui.Label(body, "Label_Price");
+        c.btnBuy = Ui.Button(body, "Btn_Buy", c, "BuyCharacter", "");
+        c.btnEquip = Ui.Button(body, "Btn_Equip", c, "EquipCharacter", "장착");
+        c.btnJoining = Ui.Button(body, "Btn_Joining", null, null, "장착중");
+        c.IOSObject = Ui.Button(body, "Btn_GameCenter", c, "LoginSocial", "Game Center");
+    }
+}
+
+// The close button and shadow of the popups whose scripts close nothing themselves: the popup goes.
+sealed class PopupClose : MonoBehaviour
+{
+    public void Close() { Destroy(gameObject); }
 }

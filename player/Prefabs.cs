@@ -17,6 +17,8 @@ static partial class Prefabs
         PopupExtraTime();
         PopupExtraMove();
         PopupPause();
+        PopupDailyQuest();
+        PopupCharacter();
         PopupTutorial();
         PopupLanguage();
         PopupFlag();

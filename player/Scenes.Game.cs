@@ -1,6 +1,6 @@
 // game_scene, built as its scene file would be: GameManager and its managers, the episode list, the stage list, the HUD with
-// the maze area (tags MazeParent, Player, Finish; ScreenArea/leftTop), the countdown, the tutorial guides, the result screen
-// and PopupPanel (tagged PopupParent).
+// the maze area (tags MazeParent, Player, Finish; ScreenArea/leftTop), the countdown, the tutorial guides, the result screen,
+// the debug buttons of the daily mazes and PopupPanel (tagged PopupParent).
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -26,6 +26,9 @@ static partial class Scenes
         gm.episodeUI = EpisodeList(p);
         gm.stageSelectUI = StageList(p);
         gm.resultUI = Result(p);
+        var debug = Ui.Add<DailyGenerator>(p, "DailyGenerator");
+        foreach (var level in new[] { "Easy", "Normal", "Hard", "Hell" })
+            Ui.Button(debug, "Btn_" + level, debug, "Generate" + level + "Mode", level.ToUpperInvariant());
         var popups = Ui.Go(p, "PopupPanel");
         popups.tag = "PopupParent";
         popups.AddComponent<UIPanel>().depth = 10;

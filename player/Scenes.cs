@@ -16,6 +16,7 @@ static partial class Scenes
             case "MainScene": MainScene(roots); break;
             case "game_scene": GameScene(roots); break;
             case "MainTestScene": TestScene(roots); break;
+            case "FirstTimeLoading": FirstTimeLoadingScene(roots); break;
             default: Console.Out.WriteLine("scene " + name + " is not built by the host"); break;
         }
         foreach (var root in roots) root.SetActive(true);
@@ -91,8 +92,19 @@ static partial class Scenes
             Ui.Button(panel.transform, button, main, handler, label);
         foreach (var button in new[] { "Btn_Ranking", "Btn_Shop", "Btn_Mail", "Btn_Inven", "Btn_Coupon", "Btn_Gacha" })
             panel.transform.Find(button).gameObject.AddComponent<ScriptOfflineGuard>().m_Icon = Resources.Load<GameObject>("Prefabs/Ui_Main/Icon_Offline");
+        var daily = Ui.Sprite(panel.transform.Find("Btn_Daily"), "Sprite_New", "icon_new").gameObject.AddComponent<DailyNew>();
+        daily.label = Ui.Label(daily, "Label", "NEW");
         var pvp = LobbyWidgets(panel);
         pvp.m_PopupParent = PopupParent(panel.transform);
+        Ui.Go(panel.transform, "panel_팝업영역").AddComponent<UIPanel>().depth = 20;
+    }
+
+    // The first-time loading scene: loads the saved data, then game_scene.
+    static void FirstTimeLoadingScene(List<GameObject> roots)
+    {
+        UiRoot(roots, "Panel_Loading", out var panel);
+        panel.AddComponent<FirstTimeLoading>();
+        Ui.Label(panel.transform, "Label_Loading", "Loading...");
     }
 }
 

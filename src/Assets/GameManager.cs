@@ -118,10 +118,10 @@ public class GameManager : Singleton<GameManager> {
         }
     }
 
-    // The scene's start: the daily flag of the kept DailyQuestManager, then the first-play tutorial.
+    // The scene's start: the daily flag of the kept DailyQuestManager and the equipped detective.
     void Start(){
         dailyManager = Singleton<DailyQuestManager>.Instance;
-        CheckFirstPlay();
+        character = new Character(PlayerPrefs.GetInt("CharacterNumber"));
     }
 
     void Update(){
@@ -595,6 +595,9 @@ public class GameManager : Singleton<GameManager> {
             case DIFFICULTY.HELL: min = 25; max = branches.Length; y = 28; break;
         }
         stageNumber.text = difficulty.ToString();
+        dailyManager.isDaily = true;
+        dailyManager.difficulty = difficulty;
+        SetGameMode(false, false, false);
         GameStartDaily(y, branches, x, pathLen, min, max);
 	}
 

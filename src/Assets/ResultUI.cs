@@ -15,6 +15,10 @@ public class ResultUI : MonoBehaviour {
 			stars[i].spriteName = i < star ? "icon_star_01" : "icon_star_02";
 		}
 		this.reward.text = "+" + (reward + gold);
+		// A daily quest's stars and bonus are credited here (a stage's by DataManager.GameClear).
+		if (Singleton<DailyQuestManager>.Instance.isDaily) {
+			WealthManager.Instance.AddGem(reward + gold);
+		}
 		// No next stage after an episode's stage 80.
 		btnNext.SetActive(!Singleton<DailyQuestManager>.Instance.isDaily && GameManager.Instance.Stage % 80 != 0);
 	}
@@ -37,8 +41,13 @@ public class ResultUI : MonoBehaviour {
 		GameManager.Instance.Restart();
 	}
 
-	// Back to the stage list of the episode.
+	// Back to the stage list of the episode; a daily quest ends and goes back to the lobby.
 	public void OnList() {
+		if (Singleton<DailyQuestManager>.Instance.isDaily) {
+			Singleton<DailyQuestManager>.Instance.DailyQuestEnd();
+			GameManager.Instance.episodeUI.BackToMain();
+			return;
+		}
 		gameObject.SetActive(false);
 		GameManager.Instance.ShowGameUI(false);
 		Singleton<MazeLoader>.Instance.DestroyMaze();

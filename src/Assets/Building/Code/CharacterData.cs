@@ -7,6 +7,11 @@ public class CharacterData {
 		own[0] = true;
 	}
 
+	// Owns the detective if the stars pay for it.
 	public void BuyCharacter(int index, int price) {
+		if (WealthManager.Instance.SpendGem(price)) {
+			own[index] = true;
+			DataManager.Instance.SaveAllData();
+		}
 	}
 }

@@ -360,6 +360,7 @@ public class CharacterSelectUI : MonoBehaviour, MonoBehaviour_Event {
 		if (!dt.own[selectedIndex])
 		{
 			dt.BuyCharacter(selectedIndex, price[selectedIndex]);
+			InvenCheck();
 		}
 
 		int count = 0;

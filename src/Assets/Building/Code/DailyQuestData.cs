@@ -6,14 +6,21 @@ public class DailyQuestData {
 	public int[] starGet = new int[4];
 	public bool LoadDone;
 
+	public const int COOLDOWN_HOURS = 24;
+
+	// Never cleared, or cleared COOLDOWN_HOURS ago or more.
 	public bool CanQuestPlay(int index) {
-		return false;
+		return DateTime.Now >= clearTime[index].AddHours(COOLDOWN_HOURS);
 	}
 
 	// Time left until the quest can be played again.
 	public void GetTimeDiff(int index, out int hour, out int minute, out int second) {
-		hour = 0;
-		minute = 0;
-		second = 0;
+		TimeSpan left = clearTime[index].AddHours(COOLDOWN_HOURS) - DateTime.Now;
+		if (left < TimeSpan.Zero) {
+			left = TimeSpan.Zero;
+		}
+		hour = (int)left.TotalHours;
+		minute = left.Minutes;
+		second = left.Seconds;
 	}
 }

@@ -75,6 +75,8 @@ public class EpisodeSelectUI : MonoBehaviour {
 			yield return LoadData();
 
 		init();
+		if (!GameManager.Instance.CheckDailyMaze())
+			GameManager.Instance.CheckFirstPlay();
 	}
 
 	IEnumerator LoadData()
