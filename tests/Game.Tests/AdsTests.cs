@@ -25,21 +25,10 @@ public class AdsTests
         player.Send("tap " + path);
     }
 
-    static string Root()
-    {
-        var d = new DirectoryInfo(AppContext.BaseDirectory);
-        while (!File.Exists(Path.Combine(d.FullName, "Game.sln"))) d = d.Parent;
-        return d.FullName;
-    }
-
     // A copy of the server's data file with skeleton_json values changed.
     static string Data(string home, params (string key, JsonNode value)[] values)
     {
-        var data = JsonNode.Parse(File.ReadAllText(Path.Combine(Root(), "stubs", "GameServer", "data.json")));
-        foreach (var (key, value) in values) data["public"]["skeleton_json"][key] = value;
-        var path = Path.Combine(home, "data.json");
-        File.WriteAllText(path, data.ToJsonString());
-        return path;
+        return Proc.ServerData(home, data => { foreach (var (key, value) in values) data["public"]["skeleton_json"][key] = value; });
     }
 
     // A copy of the player built for another publisher, with AdsSettings values changed.

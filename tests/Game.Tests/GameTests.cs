@@ -9,20 +9,23 @@ using Xunit;
 public class GameTests
 {
     // A player who did the tutorial, with episode 1's stage stars as given (-1 locked, 0 open, 1-3 cleared): the game's saved data.
-    static string Home(params int[] stars)
+    internal static string Home(params int[] stars) { return Home(0, "", stars); }
+
+    // ... with the first `cleared` episodes all cleared before the one of the stars, and more parts of the save (",\"dailyData\":...").
+    internal static string Home(int cleared, string more, params int[] stars)
     {
         var home = Proc.NewHome();
         var dir = Path.Combine(home, ".config", "unity3d", "Pelnono", "Maze Runner");
         Directory.CreateDirectory(dir);
         File.WriteAllText(Path.Combine(dir, "prefs"), "{\"FirstPlayTutorial\":{\"t\":\"i\",\"v\":\"2\"}}");
-        var eps = Enumerable.Range(0, 20).Select(e => "{\"opened\":" + (e == 0 ? "true" : "false") + ",\"star\":["
-            + string.Join(",", Enumerable.Range(0, 80).Select(s => e == 0 && s < stars.Length ? stars[s] : -1)) + "]}");
-        File.WriteAllText(Path.Combine(dir, "SaveData.json"), "{\"episodeData\":{\"data\":[" + string.Join(",", eps) + "]}}");
+        var eps = Enumerable.Range(0, 20).Select(e => "{\"opened\":" + (e <= cleared ? "true" : "false") + ",\"star\":["
+            + string.Join(",", Enumerable.Range(0, 80).Select(s => e < cleared ? 3 : e == cleared && s < stars.Length ? stars[s] : -1)) + "]}");
+        File.WriteAllText(Path.Combine(dir, "SaveData.json"), "{\"episodeData\":{\"data\":[" + string.Join(",", eps) + "]}" + more + "}");
         return home;
     }
 
     // Lobby -> play -> game_scene.
-    static Proc Play(string home, params string[] texts)
+    internal static Proc Play(string home, params string[] texts)
     {
         var p = Proc.Player(home, "en_US.UTF-8");
         p.WaitOutput("[Toast] READY_TOUCH", 40);
@@ -32,7 +35,7 @@ public class GameTests
         return p;
     }
 
-    static Proc PlayStage(string home, string stage)
+    internal static Proc PlayStage(string home, string stage)
     {
         var p = Play(home, "EpisodeSelectUI");
         p.Send("tap Episode_01");
@@ -43,7 +46,7 @@ public class GameTests
         return p;
     }
 
-    static void Swipes(Proc p, double wait, params string[] dirs)
+    internal static void Swipes(Proc p, double wait, params string[] dirs)
     {
         foreach (var d in dirs)
         {
@@ -52,7 +55,7 @@ public class GameTests
         }
     }
 
-    static string Maze(string screen) { return string.Join("\n", screen.Split('\n').Where(l => Regex.IsMatch(l, @"^\s+[+|]"))); }
+    internal static string Maze(string screen) { return string.Join("\n", screen.Split('\n').Where(l => Regex.IsMatch(l, @"^\s+[+|]"))); }
 
     [Fact]
     public void First_play_runs_the_tutorial_step_by_step_with_the_clock_stopped()

@@ -41,6 +41,16 @@ public sealed class Proc : IDisposable
     // A fresh home (PlayerPrefs, saved data) per test unless one is handed on to play a "next start".
     public static string NewHome() { var d = Path.Combine(Path.GetTempPath(), "mazerunner-" + Guid.NewGuid().ToString("N")); Directory.CreateDirectory(d); return d; }
 
+    // A copy of the server's data.json in home, changed; a data file for Server.
+    public static string ServerData(string home, Action<System.Text.Json.Nodes.JsonNode> change)
+    {
+        var data = System.Text.Json.Nodes.JsonNode.Parse(File.ReadAllText(Path.Combine(Root, "stubs", "GameServer", "data.json")));
+        change(data);
+        var path = Path.Combine(home, "data.json");
+        File.WriteAllText(path, data.ToJsonString());
+        return path;
+    }
+
     // data: an optional data file seeding the server instead of its data.json.
     public static Proc Server(string home = null, string data = null)
     {

@@ -23,14 +23,11 @@ public class LobbyScreensTests
     // A copy of the server's data file with the given switches of skeleton_json on (and new accounts' values changed).
     static string Data(string home, string[] views, string loginReward = null)
     {
-        var root = new DirectoryInfo(AppContext.BaseDirectory);
-        while (!File.Exists(Path.Combine(root.FullName, "Game.sln"))) root = root.Parent;
-        var data = JsonNode.Parse(File.ReadAllText(Path.Combine(root.FullName, "stubs", "GameServer", "data.json")));
-        foreach (var v in views) data["public"]["skeleton_json"][v] = true;
-        if (loginReward != null) data["new_account"]["values"]["login_reward"] = loginReward;
-        var path = Path.Combine(home, "data.json");
-        File.WriteAllText(path, data.ToJsonString());
-        return path;
+        return Proc.ServerData(home, data =>
+        {
+            foreach (var v in views) data["public"]["skeleton_json"][v] = true;
+            if (loginReward != null) data["new_account"]["values"]["login_reward"] = loginReward;
+        });
     }
 
     // A value the game saved with Net_ST.SAVETEXT (key and value scrambled as Invers_233, value "hash,text" in base64).

@@ -19,18 +19,6 @@ public class OnlineTests
         return player;
     }
 
-    // A copy of the server's data file, changed.
-    static string Data(string home, Action<JsonNode> change)
-    {
-        var root = new DirectoryInfo(AppContext.BaseDirectory);
-        while (!File.Exists(Path.Combine(root.FullName, "Game.sln"))) root = root.Parent;
-        var data = JsonNode.Parse(File.ReadAllText(Path.Combine(root.FullName, "stubs", "GameServer", "data.json")));
-        change(data);
-        var path = Path.Combine(home, "data.json");
-        File.WriteAllText(path, data.ToJsonString());
-        return path;
-    }
-
     static void InOrder(string text, params string[] parts)
     {
         int at = 0;
@@ -72,7 +60,7 @@ public class OnlineTests
     public void A_server_version_above_the_apk_version_asks_for_the_update()
     {
         var home = Proc.NewHome();
-        using var server = Proc.Server(null, Data(home, d => d["public"]["ver_and"] = 2));
+        using var server = Proc.Server(null, Proc.ServerData(home, d => d["public"]["ver_and"] = 2));
         using var player = Proc.Player(home, "en_US.UTF-8");
         var screen = player.WaitScreen(40, "클라이언트 업데이트");
         Assert.Contains("신규 클라이언트가 업로드 되었습니다", screen);
@@ -175,7 +163,7 @@ public class OnlineTests
         Assert.True(Regex.Matches(screen, @"Icon_Offline\(Clone\) sprite=icon_offline").Count >= ServerButtons.Length);
 
         // The server comes back knowing the player, who now has 45 gems there (the client retries after its 1 min pause).
-        using var again = Proc.Server(null, Data(home, d =>
+        using var again = Proc.Server(null, Proc.ServerData(home, d =>
         {
             d["new_account"]["gem"] = 45;
             d["accounts"] = new JsonArray(new JsonObject { ["uid"] = login.Groups[1].Value, ["pass"] = login.Groups[2].Value });
