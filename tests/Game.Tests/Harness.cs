@@ -55,7 +55,8 @@ public sealed class Proc : IDisposable
     public static Proc Server(string home = null, string data = null)
     {
         var s = new Proc("stubs/GameServer", "GameServer", home ?? NewHome(), "C.UTF-8", data == null ? "" : "\"" + data + "\"");
-        s.WaitOutput("listening on", 60);
+        try { s.WaitOutput("listening on", 60); }
+        catch (Exception) { s.Dispose(); throw; }
         return s;
     }
 
