@@ -108,7 +108,6 @@ static partial class Prefabs
         c.onClickBG = Ui.Sprite(body, "Sprite_Selected", "select_bg").gameObject;
         c.lblName = Ui.Label(body, "Label_Name");
         c.lblExplanation = Ui.Label(body, "Label_Effect");
-        c.charPirce = Ui.Label(body, "Label_Price");
         c.btnBuy = Ui.Button(body, "Btn_Buy", c, "BuyCharacter", "");
         c.btnEquip = Ui.Button(body, "Btn_Equip", c, "EquipCharacter", "장착");
         c.btnJoining = Ui.Button(body, "Btn_Joining", null, null, "장착중");

@@ -14,14 +14,6 @@ public class DailyAndDetectivesTests
         return ",\"dailyData\":{\"clearTime\":[" + string.Join(",", times) + "],\"timeString\":[null,null,null,null],\"starGet\":[0,0,0,0]}";
     }
 
-    static Proc Lobby(string home)
-    {
-        var p = Proc.Player(home, "en_US.UTF-8");
-        p.WaitOutput("[Toast] READY_TOUCH", 40);
-        p.Send("wait 1");
-        return p;
-    }
-
     // The screen's maze: lines of cells "|P " and of walls "+--+" (see GameTests).
     static string[] Rows(string screen) { return GameTests.Maze(screen).Split('\n').Select(l => l.TrimStart()).ToArray(); }
 
@@ -77,7 +69,7 @@ public class DailyAndDetectivesTests
     public void A_daily_quest_from_the_lobby_plays_a_random_maze_credits_its_stars_and_waits_a_day()
     {
         var home = GameTests.Home(3);
-        using (var p = Lobby(home))
+        using (var p = GameTests.Lobby(home))
         {
             Assert.Contains("Sprite_New sprite=icon_new", p.Show());
             p.Send("tap Btn_Daily");
@@ -97,7 +89,7 @@ public class DailyAndDetectivesTests
             var lobby = p.WaitScreen(30, "screen: MainScene", "Label_Gem \"" + reward + "\"");
             Assert.DoesNotContain("Sprite_New sprite=icon_new", lobby);
         }
-        using (var p = Lobby(home))
+        using (var p = GameTests.Lobby(home))
         {
             p.Send("tap Btn_Daily");
             Assert.Matches("Btn_EASY sprite=Btn_EASY \\[button\\]\\s+Label \"23:59:\\d\\d\"", p.WaitScreen(20, "PopupDailyQuest"));
@@ -108,7 +100,7 @@ public class DailyAndDetectivesTests
     public void Daily_quests_unlock_with_episodes_3_8_10_and_open_again_24_hours_after_a_clear()
     {
         // Episodes 1-3 cleared; EASY cleared an hour ago, NORMAL 25 hours ago.
-        using var p = Lobby(GameTests.Home(3, Daily(1, 25, null, null)));
+        using var p = GameTests.Lobby(GameTests.Home(3, Daily(1, 25, null, null)));
         Assert.Contains("Sprite_New sprite=icon_new", p.Show());
         p.Send("tap Btn_Daily");
         var popup = p.WaitScreen(20, "PopupDailyQuest");
@@ -142,7 +134,7 @@ public class DailyAndDetectivesTests
     {
         var home = GameTests.Home(3, 0);
         using var server = Proc.Server(null, Proc.ServerData(home, d => d["new_account"]["gem"] = 1000));
-        using (var p = Lobby(home))
+        using (var p = GameTests.Lobby(home))
         {
             p.Send("tap Btn_Character");
             Assert.Contains("Label_Name \"루팡\"", p.WaitScreen(20, "PopupCharacter", "Btn_Joining"));
@@ -201,11 +193,7 @@ public class DailyAndDetectivesTests
         p.WaitScreen(20, "Label_Effect \"속도 +100%\"", "Btn_Joining", "Label_Gem \"70\"");      // 930 stars
         p.Send("tap PopupCharacter(Clone)/Sprite_Body/Btn_Close");
         p.Send("wait 0.5");
-        p.Send("tap Episode_01");
-        p.Send("wait 0.5");
-        p.Send("tap Stage_02");
-        p.WaitScreen(20, "Countdown");
-        p.Send("wait 3");
+        GameTests.StartStage(p, "Stage_02");
         GameTests.Swipes(p, 1.2, "down");
         // The run right: (1,1) (1,0) (2,0) (3,0) (3,1)...; at 0.2 s a cell it is at x 1-2 after 0.6 s, at 0.1 s a cell past x 3.
         p.Send("swipe right");
@@ -217,7 +205,7 @@ public class DailyAndDetectivesTests
     [Fact]
     public void The_music_stays_silent_with_the_bgm_option_off()
     {
-        using var p = Lobby(GameTests.Home(3, 0));
+        using var p = GameTests.Lobby(GameTests.Home(3, 0));
         p.Send("tap Btn_Option");
         p.WaitScreen(20, "sprite=bgm_on");
         p.Send("wait 0.5");
@@ -227,10 +215,8 @@ public class DailyAndDetectivesTests
         p.Send("wait 1");
         p.Send("tap Btn_Play");
         p.WaitScreen(30, "screen: game_scene", "EpisodeSelectUI");
-        p.Send("tap Episode_01");
-        p.Send("wait 0.5");
-        p.Send("tap Stage_02");
-        Assert.Contains("      BGM\n", p.WaitScreen(20, "Countdown"));
+        GameTests.StartStage(p, "Stage_02");
+        Assert.Contains("      BGM\n", p.Show());
     }
 
     [Fact]

@@ -24,12 +24,19 @@ public class GameTests
         return home;
     }
 
-    // Lobby -> play -> game_scene.
-    internal static Proc Play(string home, params string[] texts)
+    // The lobby, ready to touch.
+    internal static Proc Lobby(string home)
     {
         var p = Proc.Player(home, "en_US.UTF-8");
         p.WaitOutput("[Toast] READY_TOUCH", 40);
         p.Send("wait 1");
+        return p;
+    }
+
+    // Lobby -> play -> game_scene.
+    internal static Proc Play(string home, params string[] texts)
+    {
+        var p = Lobby(home);
         p.Send("tap Btn_Play");
         p.WaitScreen(20, texts.Prepend("screen: game_scene").ToArray());
         return p;
@@ -38,12 +45,18 @@ public class GameTests
     internal static Proc PlayStage(string home, string stage)
     {
         var p = Play(home, "EpisodeSelectUI");
+        StartStage(p, stage);
+        return p;
+    }
+
+    // From the episode list: a stage of episode 1, past its countdown.
+    internal static void StartStage(Proc p, string stage)
+    {
         p.Send("tap Episode_01");
         p.Send("wait 0.5");
         p.Send("tap " + stage);
         p.WaitScreen(20, "Countdown");
         p.Send("wait 3");
-        return p;
     }
 
     internal static void Swipes(Proc p, double wait, params string[] dirs)
