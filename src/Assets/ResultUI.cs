@@ -49,8 +49,8 @@ public class ResultUI : MonoBehaviour {
 			return;
 		}
 		gameObject.SetActive(false);
-		GameManager.Instance.ShowGameUI(false);
 		Singleton<MazeLoader>.Instance.DestroyMaze();
+		GameManager.Instance.ShowGameUI(false);
 		GameManager.Instance.ShowStageSelectUI(true);
 		GameManager.Instance.RefreshStageSelect();
 	}

@@ -129,7 +129,7 @@ public class ScriptPopupShopDetail : MonoBehaviour, MonoBehaviour_Event
             m_label_desc.text = (string)JSON_PAKAGE_DB["desc"];
             m_label_per.text = ((int)JSON_PAKAGE_DB["cost_per"]).ToString() + "%";
 
-            int origin_price = 0;
+            int origin_price = (int)JSON_PAKAGE_DB["buy_gem"] > 0 ? (int)JSON_PAKAGE_DB["buy_gem"] : (int)JSON_PAKAGE_DB["buy_gold"] > 0 ? (int)JSON_PAKAGE_DB["buy_gold"] : (int)JSON_PAKAGE_DB["buy_heart"];
             m_label_price_del.text = "[s]" + (origin_price * 100) / ((int)JSON_PAKAGE_DB["cost_per"]);
             m_label_price.text = origin_price.ToString();
             //

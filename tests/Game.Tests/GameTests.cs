@@ -94,6 +94,10 @@ public class GameTests
         Assert.Matches("Star_1 sprite=icon_star_01\\s+Star_2 sprite=icon_star_01\\s+Star_3 sprite=icon_star_01\\s+Label_Reward", clear);
         var prefs = File.ReadAllText(Path.Combine(home, ".config", "unity3d", "Pelnono", "Maze Runner", "prefs"));
         Assert.Contains("\"FirstPlayTutorial\":{\"t\":\"i\",\"v\":\"2\"}", prefs);
+        p.Send("tap Btn_List");
+        p.Send("wait 0.5");
+        p.Send("tap Stage_02");
+        Assert.Equal(15, Maze(p.WaitScreen(20, "Countdown")).Split('\n').Length);   // stage 2's 5x7 maze alone, not on the tutorial's 5x9
     }
 
     [Fact]

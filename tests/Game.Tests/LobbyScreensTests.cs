@@ -202,7 +202,7 @@ public class LobbyScreensTests
             player.Send("wait 1");
             player.Send("key Escape");
             player.WaitScreen(10, "게임 종료");
-            WaitPopups(player, "Item_2 sprite=Item_0 [button]");
+            Assert.Contains("Item_0 sprite=Item_0 [button]", WaitPopups(player, "Item_2 sprite=Item_0 [button]"));
             Tap(player, "Panel_Items/Table/Item_1");
             player.WaitOutput("OpenURL: http://127.0.0.1/company");
         }
@@ -291,7 +291,7 @@ public class LobbyScreensTests
             Assert.DoesNotContain("PopupFiveStar", player.Show());
             Assert.Equal(saved, Saved(home, "FIVE_STAR_VIEW"));
         }
-        Assert.Single(player.Output.Split('\n'), l => l.StartsWith("OpenURL: http://127.0.0.1/onestore"));
+        Assert.Single(player.Output.Split('\n'), l => l == "OpenURL: https://play.google.com/store/apps/details?id=com.pelnono.mazerunner");
     }
 
     [Fact]

@@ -66,6 +66,8 @@ public class OnlineTests
         Assert.Contains("신규 클라이언트가 업로드 되었습니다", screen);
         Assert.Contains("screen: CiScene", screen);
         Assert.DoesNotContain("my_name", server.Output);
+        player.Send("tap Btn_OK");
+        player.WaitOutput("OpenURL: https://play.google.com/store/apps/details?id=com.pelnono.mazerunner\n", 10);
     }
 
     [Fact]

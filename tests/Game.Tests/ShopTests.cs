@@ -113,6 +113,7 @@ public class ShopTests
         screen = player.WaitScreen(10, "PopupShopDetail(Clone)", "Label_Desc \"힌트 5개와 폭탄 3개\"");
         Assert.Contains("Label_아이템이름 \"힌트\"", screen);
         Assert.Contains("Label_아이템이름 \"폭탄\"", screen);
+        Assert.Contains("Label_Price \"20\"", screen.Split("PopupShopDetail(Clone)")[1]);   // the row's price
         player.Send("wait 0.5");
         player.Send("tap PopupShopDetail(Clone)/Sprite_Body/Btn_Buy");
         player.WaitScreen(10, "패키지 상품 구매");

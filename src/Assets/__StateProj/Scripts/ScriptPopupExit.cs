@@ -191,9 +191,6 @@ public class ScriptPopupExit : MonoBehaviour, MonoBehaviour_Event
 	void Start()
 	{
 		m_UI_SATATE = UI_STATE.CREATED;
-
-		m_item_rowObj.SetActive(false);
-		m_3_item_rowObj.SetActive(false);
         
         string _reloadTime = Net_ST.I.LOADTEXT("OTHER_GAME_NEXT_REWARD_TIME", string.Empty);
         if (string.IsNullOrEmpty(_reloadTime))
