@@ -14,7 +14,6 @@ static partial class Scenes
         TestFileAndDeviceButtons(panel, test);
         TestStoreButtons(panel, test);
         TestAdButtons(panel, test);
-        TestAdButtons(panel, test);
         PopupParent(panel.transform);
     }
 

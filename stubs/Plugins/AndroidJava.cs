@@ -3,8 +3,10 @@
 // They answer through UnitySendMessage, as on a phone. What the phone holds is in files under
 // persistentDataPath/PluginStandIns: packages.list (the other apps installed, one package a line) and install_referrer (what the
 // store's install broadcast left; none for a build installed outside a store).
-// OneStore: no payment is made, except one a test pays for through the test hook described in Billing.cs.
+// OneStore: no payment is made, except one a test pays for through the test hook described in Billing.cs; the purchases paid
+// are kept in PluginStandIns/onestore_purchases and answered in the purchase history, as the OneStore account keeps them.
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using Newtonsoft.Json.Linq;
@@ -47,6 +49,8 @@ namespace UnityEngine
         const string Intent = "android.content.Intent";
 
         static AndroidJavaObject activity;
+        static List<string> oneStorePaid;
+        static List<string> OneStorePaidIds { get { return oneStorePaid ?? (oneStorePaid = PluginLoop.ReadKept<List<string>>("onestore_purchases")); } }
 
         public static void Construct(AndroidJavaObject o)
         {
@@ -68,14 +72,14 @@ namespace UnityEngine
                 case Referrer + ".setContext": return null;
                 case Referrer + ".getReferrerString":
                     {
-                        string saved = PhoneFile("install_referrer");
+                        string saved = PluginLoop.PhoneFile("install_referrer");
                         SendMessage(Arg(args, 0), Arg(args, 1), File.Exists(saved) ? File.ReadAllText(saved).Trim() : "");
                         return null;
                     }
                 case Activity + ".getPackageManager": return new AndroidJavaObject(PackageManager);
                 case PackageManager + ".getLaunchIntentForPackage":
                     {
-                        string list = PhoneFile("packages.list");
+                        string list = PluginLoop.PhoneFile("packages.list");
                         bool installed = File.Exists(list) && File.ReadAllLines(list).Any(l => l.Trim() == Arg(args, 0));
                         return installed ? new AndroidJavaObject(Intent, Arg(args, 0)) : null;
                     }
@@ -83,8 +87,19 @@ namespace UnityEngine
                     Console.Out.WriteLine("[Launch] " + Arg((args.Length > 0 ? args[0] as AndroidJavaObject : null)?.ctorArgs, 0));
                     Console.Out.Flush();
                     return null;
-                case OneStore + ".requestProductInfo": return OneStoreCommand(o, "request_product_info");
-                case OneStore + ".requestPurchaseHistory": return OneStoreCommand(o, "request_purchase_history");
+                case OneStore + ".requestProductInfo": return OneStoreCommand(o, "request_product_info", new JArray());
+                case OneStore + ".requestPurchaseHistory":
+                    {
+                        // The purchases paid here among the ids asked, each of its kind in the app's catalog (its product table).
+                        var ids = args.Length > 2 ? args[2] as string[] : null;
+                        var catalog = JObject.Parse(Resources.Load<TextAsset>("Settings/GameSettings").text)["InAppProducts"];
+                        var paid = OneStorePaidIds.Where(id => ids == null || ids.Contains(id)).Distinct();
+                        return OneStoreCommand(o, "request_purchase_history", new JArray(paid.Select(id => new JObject
+                        {
+                            ["id"] = id, ["status"] = new JObject { ["code"] = "PH00" },
+                            ["kind"] = catalog.Any(p => (string)p["PlatformSku"] == id && (string)p["Type"] == "NonConsumable") ? "non-consumable" : "consumable",
+                        })));
+                    }
                 case OneStore + ".requestPayment":
                     if (TestPayments.Take(Arg(args, 1), out int price)) return OneStorePaid(o, Arg(args, 1), price);
                     Console.Out.WriteLine("[OneStore] " + Arg(args, 1) + ": not paid");   // what OneStore's payment screen tells the player
@@ -101,13 +116,13 @@ namespace UnityEngine
             return Unknown(o, method);
         }
 
-        // Product info and purchase history of a store where this app has no products and no purchases.
-        static object OneStoreCommand(AndroidJavaObject o, string method)
+        // Product info (none: the store lists no products of this app) and purchase history.
+        static object OneStoreCommand(AndroidJavaObject o, string method, JArray products)
         {
             SendMessage(Arg(o.ctorArgs, 0), "CommandResponse", new JObject
             {
                 ["method"] = method,
-                ["result"] = new JObject { ["code"] = "0000", ["message"] = "", ["count"] = 0, ["product"] = new JArray() },
+                ["result"] = new JObject { ["code"] = "0000", ["message"] = "", ["count"] = products.Count, ["product"] = products },
             }.ToString(Newtonsoft.Json.Formatting.None));
             return null;
         }
@@ -118,6 +133,8 @@ namespace UnityEngine
             string txid = "TX" + Guid.NewGuid().ToString("N");
             Console.Out.WriteLine("[OneStore] " + productId + ": paid");
             Console.Out.Flush();
+            OneStorePaidIds.Add(productId);
+            PluginLoop.WriteKept("onestore_purchases", OneStorePaidIds);
             SendMessage(Arg(o.ctorArgs, 0), "PaymentResponse", new JObject
             {
                 ["method"] = "request_payment",
@@ -136,8 +153,6 @@ namespace UnityEngine
             Debug.LogWarning("[Java] no such member here: " + o.className + "." + member);
             return null;
         }
-
-        static string PhoneFile(string name) { return Path.Combine(Application.persistentDataPath, "PluginStandIns", name); }
 
         static string Arg(object[] args, int i) { return args != null && i < args.Length && args[i] != null ? args[i].ToString() : ""; }
 

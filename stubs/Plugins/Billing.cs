@@ -1,13 +1,13 @@
 // Stand-in for the phone's billing as VoxelBusters Native Plugins offer it (NPBinding.Billing): this machine has no store
-// account, so a purchase answers FAILED (unpaid) on the next frame, and only what was paid here is owned and restored.
-// Test hook (also read by the OneStore adapter in AndroidJava.cs): a test pays for one purchase by writing a line
-// "<product id> [price]" into the file persistentDataPath/PluginStandIns/billing_paid before buying; each line pays once and
-// is used up. Without that file nothing is paid.
+// account, so a purchase answers FAILED (unpaid) on the next frame, and only what was paid here is owned and restored; the
+// owned non-consumables are kept in persistentDataPath/PluginStandIns/billing_owned, as the store account keeps them.
+// Test hook (also read by the OneStore adapter in AndroidJava.cs and the MolPay SDK stand-in): a test pays for one purchase by
+// writing a line "<product id> [price]" into the file persistentDataPath/PluginStandIns/billing_paid before buying; each line
+// pays once and is used up. Without that file nothing is paid.
 using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using UnityEngine;
 
 namespace VoxelBusters.NativePlugins
 {
@@ -34,7 +34,7 @@ namespace VoxelBusters.NativePlugins
         public static event Action<BillingTransaction[], string> DidFinishRestoringPurchasesEvent;
 
         // Non-consumables paid here (the store account's purchases).
-        readonly List<BillingTransaction> owned = new List<BillingTransaction>();
+        readonly List<BillingTransaction> owned = PluginLoop.ReadKept<List<BillingTransaction>>("billing_owned");
 
         public bool IsAvailable() { return true; }
 
@@ -51,7 +51,7 @@ namespace VoxelBusters.NativePlugins
                 t.TransactionState = eBillingTransactionState.PURCHASED;
                 t.TransactionIdentifier = "GPA." + Guid.NewGuid().ToString("N");
                 t.TransactionReceipt = Convert.ToBase64String(System.Text.Encoding.UTF8.GetBytes(t.ProductIdentifier + ":" + t.TransactionIdentifier));
-                if (!product.IsConsumable) owned.Add(t);
+                if (!product.IsConsumable) { owned.Add(t); PluginLoop.WriteKept("billing_owned", owned); }
             }
             else
             {
@@ -78,7 +78,7 @@ namespace VoxelBusters.NativePlugins
 // The test hook above: payments a test made for the stores' stand-ins.
 internal static class TestPayments
 {
-    static string FilePath { get { return Path.Combine(Application.persistentDataPath, "PluginStandIns", "billing_paid"); } }
+    static string FilePath { get { return PluginLoop.PhoneFile("billing_paid"); } }
 
     // Uses up the first line paying for this product; its price (0 when not given).
     public static bool Take(string productId, out int price)

@@ -1,4 +1,5 @@
-// Shared by the plug-in stand-ins: runs SDK callbacks on the next frame (as the real SDKs answer through the main thread) and provides a blank image file for ad/profile pictures.
+// Shared by the plug-in stand-ins: runs SDK callbacks on the next frame (as the real SDKs answer through the main thread), provides a
+// blank image file for ad/profile pictures, and keeps what the phone's store and game-services accounts keep across starts.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -48,6 +49,22 @@ internal sealed class PluginLoop : MonoBehaviour
             }
             return blankUrl = new Uri(path).AbsoluteUri;
         }
+    }
+
+    // A file of the phone under persistentDataPath/PluginStandIns.
+    public static string PhoneFile(string name) { return Path.Combine(Application.persistentDataPath, "PluginStandIns", name); }
+
+    // What an account keeps, as JSON in its phone file: read at start (new when there is none), written when it changes.
+    public static T ReadKept<T>(string name) where T : new()
+    {
+        string path = PhoneFile(name);
+        return File.Exists(path) ? Newtonsoft.Json.JsonConvert.DeserializeObject<T>(File.ReadAllText(path)) : new T();
+    }
+
+    public static void WriteKept(string name, object value)
+    {
+        Directory.CreateDirectory(Path.GetDirectoryName(PhoneFile(name)));
+        File.WriteAllText(PhoneFile(name), Newtonsoft.Json.JsonConvert.SerializeObject(value));
     }
 
     // A stable id for the person using this machine (for local sign-ins).

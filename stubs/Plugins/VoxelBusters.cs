@@ -1,6 +1,7 @@
 // Stand-in for VoxelBusters Native Plugins: SingletonPattern, NPBinding and its GameServices (a local Google Play Games user,
-// achievements and leaderboards kept in memory), NotificationService (scheduled local notifications kept and posted when due),
-// Sharing and UI (notifications, share sheet, toasts and alert dialogs printed on stdout).
+// achievements and best scores kept in PluginStandIns/achievements and best_scores, as the account keeps them),
+// NotificationService (scheduled local notifications kept and posted when due), Sharing and UI (notifications, share sheet,
+// toasts and alert dialogs printed on stdout).
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -75,7 +76,7 @@ namespace VoxelBusters.NativePlugins
         public bool Completed { get { return PercentageCompleted >= 100d; } }
     }
 
-    // Google Play Games as seen from this machine: one local player, progress kept while the game runs.
+    // Google Play Games as seen from this machine: one local player, progress kept across starts.
     public class GameServices
     {
         // Hosts/tests: steps needed to complete an achievement (1 when not listed).
@@ -83,8 +84,8 @@ namespace VoxelBusters.NativePlugins
 
         const string NotAuthenticated = "The requested operation could not be completed because local player has not been authenticated.";
 
-        readonly Dictionary<string, double> progress = new Dictionary<string, double>();
-        readonly Dictionary<string, long> bestScores = new Dictionary<string, long>();
+        readonly Dictionary<string, double> progress = PluginLoop.ReadKept<Dictionary<string, double>>("achievements");
+        readonly Dictionary<string, long> bestScores = PluginLoop.ReadKept<Dictionary<string, long>>("best_scores");
         readonly Player player = new Player();
 
         class Player : LocalUser
@@ -157,6 +158,7 @@ namespace VoxelBusters.NativePlugins
                 if (!player.IsAuthenticated) { onCompletion?.Invoke(false, NotAuthenticated); return; }
                 double p = Math.Max(0d, Math.Min(100d, percentageCompleted));
                 progress[globalID] = progress.TryGetValue(globalID, out double old) ? Math.Max(old, p) : p;
+                PluginLoop.WriteKept("achievements", progress);
                 onCompletion?.Invoke(true, null);
             });
         }
@@ -167,6 +169,7 @@ namespace VoxelBusters.NativePlugins
             {
                 if (!player.IsAuthenticated) { onCompletion?.Invoke(false, NotAuthenticated); return; }
                 if (!bestScores.TryGetValue(globalID, out long best) || score > best) bestScores[globalID] = score;
+                PluginLoop.WriteKept("best_scores", bestScores);
                 onCompletion?.Invoke(true, null);
             });
         }

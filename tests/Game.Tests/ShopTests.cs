@@ -185,18 +185,26 @@ public class ShopTests
     {
         var home = Proc.NewHome();
         using var server = Proc.Server();
-        using var player = Shop(home);
-        player.Send("tap Btn_Restore");
-        var screen = player.WaitScreen(10, "Label_Title \"결제 복구\"", "Label_Text \"성공\"");
-        Assert.DoesNotContain("InAppProductNonConsumableTest 결제 복구", screen);
-        Ok(player);
+        using (var player = Shop(home))
+        {
+            player.Send("tap Btn_Restore");
+            var screen = player.WaitScreen(10, "Label_Title \"결제 복구\"", "Label_Text \"성공\"");
+            Assert.DoesNotContain("InAppProductNonConsumableTest 결제 복구", screen);
+            Ok(player);
 
-        Pay(home, "remove_ads");
-        player.Send("tap Btn_RemoveAd");
-        Assert.Matches(@"> pay\|\d+\|InAppProductNonConsumableTest\|3300\|.*\|google\n< pay\|\d+\|ok", server.WaitOutput("< pay|", 10));
-        player.Send("wait 1");
-        player.Send("tap Btn_Restore");
-        player.WaitScreen(10, "Label_Title \"InAppProductNonConsumableTest 결제 복구\"");
+            Pay(home, "remove_ads");
+            player.Send("tap Btn_RemoveAd");
+            Assert.Matches(@"> pay\|\d+\|InAppProductNonConsumableTest\|3300\|.*\|google\n< pay\|\d+\|ok", server.WaitOutput("< pay|", 10));
+            player.Send("wait 1");
+            player.Send("tap Btn_Restore");
+            player.WaitScreen(10, "Label_Title \"InAppProductNonConsumableTest 결제 복구\"");
+        }
+        // The next start: the store account still owns it.
+        using (var player = Shop(home))
+        {
+            player.Send("tap Btn_Restore");
+            player.WaitScreen(10, "Label_Title \"InAppProductNonConsumableTest 결제 복구\"");
+        }
     }
 
     [Fact]
@@ -279,6 +287,10 @@ public class ShopTests
         using (var server = Proc.Server(null, Data(home, d => d["products"].AsObject().Remove("arm_item_1100"))))
         using (var player = Shop(home, "en_US.UTF-8", build))
         {
+            Pay(home, "remove_ads 3300");   // a non-consumable, paid once
+            player.Send("tap Btn_RemoveAd");
+            Assert.Matches(@"\|remove_ads\|3300\|.*\n< pay\|\d+\|ok", server.WaitOutput("< pay|", 10));
+            player.Send("wait 1");
             player.Send("tap Item_3");
             player.WaitScreen(10, "Label_Text \"실패\"");
             txid = Regex.Match(server.Output, @"> pay\|\d+\|arm_item_1100\|1100\|.*\|(TX\w+)\|onestore\n< MSG\|").Groups[1].Value;
@@ -296,6 +308,24 @@ public class ShopTests
             player.Send("tap Item_3");
             player.WaitScreen(10, "Label_Text \"Star 100\"", "Label_Gem \"130\"");
             Assert.Matches(@"\|" + txid + @"\|onestore\n< pay\|\d+\|ok", server.Output);
+            Pay(home, "remove_ads 3300");
+            Ok(player);
+            player.Send("tap Btn_RemoveAd");   // OneStore's purchase history has it: not charged again
+            player.Send("wait 1.5");
+            Assert.DoesNotContain("[OneStore] remove_ads", player.Output);
+            Assert.DoesNotContain("|remove_ads|", server.Output);
         }
+    }
+
+    [Fact]
+    public void A_paid_MolPay_top_up_is_verified_by_the_server_and_adds_the_stars()
+    {
+        var home = Proc.NewHome();
+        using var server = Proc.Server();
+        using var player = Shop(home, "en_US.UTF-8", Build("Beltenexmolpay"));
+        Pay(home, "Star 500");   // a $5 PIN card at 100 stars a dollar
+        player.Send("tap Btn_MolPin");
+        player.WaitScreen(10, "Label_Title \"별 구매\"", "Label_Text \"500\"", "Label_Gem \"530\"");
+        Assert.Matches(@"> pay\|\d+\|MolPinPayItem\|5000\|.*\|mol\n< pay\|\d+\|ok", server.Output);
     }
 }
