@@ -49,8 +49,6 @@ namespace UnityEngine
         const string Intent = "android.content.Intent";
 
         static AndroidJavaObject activity;
-        static List<string> oneStorePaid;
-        static List<string> OneStorePaidIds { get { return oneStorePaid ?? (oneStorePaid = PluginLoop.ReadKept<List<string>>("onestore_purchases")); } }
 
         public static void Construct(AndroidJavaObject o)
         {
@@ -91,9 +89,9 @@ namespace UnityEngine
                 case OneStore + ".requestPurchaseHistory":
                     {
                         // The purchases paid here among the ids asked, each of its kind in the app's catalog (its product table).
-                        var ids = args.Length > 2 ? args[2] as string[] : null;
+                        var ids = (string[])args[2];
                         var catalog = JObject.Parse(Resources.Load<TextAsset>("Settings/GameSettings").text)["InAppProducts"];
-                        var paid = OneStorePaidIds.Where(id => ids == null || ids.Contains(id)).Distinct();
+                        var paid = PluginLoop.ReadKept<List<string>>("onestore_purchases").Where(ids.Contains).Distinct();
                         return OneStoreCommand(o, "request_purchase_history", new JArray(paid.Select(id => new JObject
                         {
                             ["id"] = id, ["status"] = new JObject { ["code"] = "PH00" },
@@ -133,8 +131,9 @@ namespace UnityEngine
             string txid = "TX" + Guid.NewGuid().ToString("N");
             Console.Out.WriteLine("[OneStore] " + productId + ": paid");
             Console.Out.Flush();
-            OneStorePaidIds.Add(productId);
-            PluginLoop.WriteKept("onestore_purchases", OneStorePaidIds);
+            var paid = PluginLoop.ReadKept<List<string>>("onestore_purchases");
+            paid.Add(productId);
+            PluginLoop.WriteKept("onestore_purchases", paid);
             SendMessage(Arg(o.ctorArgs, 0), "PaymentResponse", new JObject
             {
                 ["method"] = "request_payment",

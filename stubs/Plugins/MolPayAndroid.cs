@@ -11,7 +11,6 @@ public class MolPayAndroid
 {
     private static MolPayAndroid _instance;
     private string _applicationCode;
-    private Dictionary<string, string> _payments;   // reference id -> payment id
 
     public static MolPayAndroid Instance
     {
@@ -23,11 +22,6 @@ public class MolPayAndroid
             }
             return _instance;
         }
-    }
-
-    private Dictionary<string, string> Payments
-    {
-        get { return _payments ?? (_payments = PluginLoop.ReadKept<Dictionary<string, string>>("molpay_payments")); }
     }
 
     public void Init(string secretKey, string applicationCode)
@@ -51,7 +45,7 @@ public class MolPayAndroid
     {
         yield return null;
         string paymentId;
-        bool found = Payments.TryGetValue(data.ReferenceId, out paymentId);
+        bool found = PluginLoop.ReadKept<Dictionary<string, string>>("molpay_payments").TryGetValue(data.ReferenceId, out paymentId);
         resultAction.InvokeIfNotNull(new MolPay.PayResultData
         {
             IsSuccess = found,
@@ -69,8 +63,9 @@ public class MolPayAndroid
             return Unpaid(referenceId);
         }
         string paymentId = "MOL" + Guid.NewGuid().ToString("N");
-        Payments[referenceId] = paymentId;
-        PluginLoop.WriteKept("molpay_payments", Payments);
+        var payments = PluginLoop.ReadKept<Dictionary<string, string>>("molpay_payments");   // reference id -> payment id
+        payments[referenceId] = paymentId;
+        PluginLoop.WriteKept("molpay_payments", payments);
         Console.Out.WriteLine("[MolPay] " + referenceId + ": paid");
         Console.Out.Flush();
         return new MolPay.PayResultData

@@ -63,8 +63,9 @@ internal sealed class PluginLoop : MonoBehaviour
 
     public static void WriteKept(string name, object value)
     {
-        Directory.CreateDirectory(Path.GetDirectoryName(PhoneFile(name)));
-        File.WriteAllText(PhoneFile(name), Newtonsoft.Json.JsonConvert.SerializeObject(value));
+        string path = PhoneFile(name);
+        Directory.CreateDirectory(Path.GetDirectoryName(path));
+        File.WriteAllText(path, Newtonsoft.Json.JsonConvert.SerializeObject(value));
     }
 
     // A stable id for the person using this machine (for local sign-ins).
