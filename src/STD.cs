@@ -130,7 +130,7 @@ public class STD
     {
         System.DateTime now = System.DateTime.Now;
         //최초푸시 날짜계산
-        if (now.DayOfWeek == dayofWeek && (now.Hour > 12 || (now.Hour == 12 && now.Minute >= 30)))
+        if (now.DayOfWeek == dayofWeek && now.Hour >= 18)
         {
             now = now.AddDays(7d);
         }

@@ -50,6 +50,8 @@ public class NetBattle
 
 		this.m_ENEMY_nick = string.Empty;
 
+		this.m_ENEMY_moreinfo = string.Empty;
+
 	}
 
 }

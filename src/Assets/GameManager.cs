@@ -590,7 +590,7 @@ public class GameManager : Singleton<GameManager> {
         switch(difficulty)
         {
             case DIFFICULTY.EASY: min = 0; max = 5; y = 10; break;
-            case DIFFICULTY.NORMAL: min = 5; max = 13; y = 18; break;
+            case DIFFICULTY.NORMAL: min = 5; max = 14; y = 18; break;
             case DIFFICULTY.HARD: min = 14; max = 25; y = 23; break;
             case DIFFICULTY.HELL: min = 25; max = branches.Length; y = 28; break;
         }

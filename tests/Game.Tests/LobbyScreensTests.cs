@@ -344,7 +344,7 @@ public class LobbyScreensTests
         Tap(a, "Btn_OK");
 
         Tap(a, "Btn_PvpWin");
-        a.WaitScreen(10, "PVP 승리!! ^-^", "me:1000=>1016\\nEnemy:1000=>984");
+        Assert.Contains("Label_MoreInfo_Enemy \"\"", a.WaitScreen(10, "PVP 승리!! ^-^", "me:1000=>1016\\nEnemy:1000=>984"));
         Assert.Equal("PVP_M|msg|result|lost|984,1016", b.Next("PVP_M|"));
 
         // Matched again, the other cancels: no scores.

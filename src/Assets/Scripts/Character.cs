@@ -63,7 +63,7 @@ public class Character : MonoBehaviour {
 			speed = 0.12f;
 			bombSize = 2; break;
 		case 19:
-			speed = 0.10f;
+			speed = 0.12f;
 			additionalTime = 20; break;
 		case 20:
 			speed = 0.10f; break;

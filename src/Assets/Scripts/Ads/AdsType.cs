@@ -3,8 +3,6 @@ public enum AdsType
     Banner,
     Native,
     AdChoices,
-    Reward,
-    Video,
     AdmobRewardVideo,
     VungleRewardVideo,
     AdColonyRewardVideo,
