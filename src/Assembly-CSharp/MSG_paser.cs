@@ -158,7 +158,7 @@ public class MSG_paser
 
 			}
 
-			this.seek_old = this.seek_new + 1;
+			this.seek_old = (this.seek_new < this.Text.Length) ? (this.seek_new + 1) : -1;
 
 		}
 

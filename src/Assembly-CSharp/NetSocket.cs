@@ -229,6 +229,8 @@ public class NetSocket : MonoBehaviour
 
 		}
 
+		this.m_URL = (UnityEngine.Debug.isDebugBuild ? G.BuildSettings.ServerUrl_TEST : G.BuildSettings.ServerUrl_LIVE);
+
 		IPAddress ipAddress = this.GetIpAddress(this.m_URL);
 
 		AddressFamily family = (ipAddress != null) ? ipAddress.AddressFamily : AddressFamily.InterNetwork;
@@ -239,7 +241,6 @@ public class NetSocket : MonoBehaviour
 
 		{
 
-			this.m_URL = (UnityEngine.Debug.isDebugBuild ? G.BuildSettings.ServerUrl_TEST : G.BuildSettings.ServerUrl_LIVE);
             if (Debug.isDebugBuild)
 			{
 
@@ -349,9 +350,9 @@ public class NetSocket : MonoBehaviour
 
 			}
 
-			this.STATE = SOCKET_STATE.DISCONNECT;
-
 			this.CloseSocket();
+
+			this.STATE = SOCKET_STATE.DISCONNECT;
 
 		}
 
@@ -511,7 +512,7 @@ public class NetSocket : MonoBehaviour
 
 		{
 
-			string[] messages = merged.TrimEnd(new char[1]).Split(new char[1]);
+			string[] messages = merged.Substring(0, merged.LastIndexOf('\0')).Split(new char[1]);
 
 			for (int i = 0; i < messages.Length; i++)
 
@@ -585,6 +586,14 @@ public class NetSocket : MonoBehaviour
 			{
 
 				this.Sock.Shutdown(SocketShutdown.Both);
+
+				this.Sock.Close();
+
+			}
+
+			else if (this.Sock != null)
+
+			{
 
 				this.Sock.Close();
 
@@ -775,7 +784,7 @@ public class NetSocket : MonoBehaviour
 
 			}
 
-			this.m_MSG.Add(_msg);
+			lock (this.m_MSG) this.m_MSG.Add(_msg);
 
 		}
 
@@ -805,17 +814,25 @@ public class NetSocket : MonoBehaviour
 
 		}
 
-		if (this.m_MSG.Count <= 0)
+		string text;
+
+		lock (this.m_MSG)
 
 		{
 
-			return false;
+			if (this.m_MSG.Count <= 0)
+
+			{
+
+				return false;
+
+			}
+
+			text = this.m_MSG[0];
+
+			this.m_MSG.RemoveAt(0);
 
 		}
-
-		string text = this.m_MSG[0];
-
-		this.m_MSG.RemoveAt(0);
 
 		if (text.Length > 6 && text.Substring(0, 6) == "CHUNK|")
 

@@ -135,6 +135,9 @@ public class OnlineTests
         // The boot scene checks the version again; the old id is gone (MSG|40), so a new account is made.
         var after = After(server, from, "< login|", 60);
         InOrder(after, "|ver_and\n", "< MSG|40", "|my_name\n", "> jo|", "|guest1002|", "< login|");
+        var joins = Regex.Matches(server.Output, @"> jo\|\d+\|guest\d+\|(\d+)\|");
+        Assert.Equal(2, joins.Count);
+        Assert.Equal(joins[0].Groups[1].Value, joins[1].Groups[1].Value);   // the new account has the phone's password again
         player.WaitScreen(30, "Label_Gem \"30\"");
     }
 

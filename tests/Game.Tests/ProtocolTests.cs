@@ -93,6 +93,35 @@ public class ProtocolTests
     }
 
     [Fact]
+    public void Client_reads_a_reply_cut_in_two_after_a_heartbeat_once_when_whole()
+    {
+        using var player = Proc.Player(Proc.NewHome(), "en_US.UTF-8");
+        var l = new TcpListener(IPAddress.Loopback, Port);
+        l.Start();
+        try
+        {
+            using var c = Accept(l, 30);
+            Write(c, "CHUNK|5");
+            Assert.EndsWith("|ver_and", Read(c, 15));
+            string frame = "ge_pu|" + Chunk8("ver_and|1", 5 ^ ServerChunk) + "|ver_and|1";
+            c.Send(Encoding.UTF8.GetBytes("!\0" + frame.Substring(0, 12)));
+            System.Threading.Thread.Sleep(500);
+            Write(c, frame.Substring(12));
+            Assert.EndsWith("|skeleton_json", Read(c, 5));
+            Assert.Null(Read(c, 1));   // which waits for its reply:
+            Assert.DoesNotContain("Server not found", player.Output);   // the version was read
+        }
+        finally { l.Stop(); }
+    }
+
+    [Fact]
+    public void Parser_reads_a_quoted_token_at_the_end_then_empty_ones()
+    {
+        var p = new MSG_paser("ok|`a|b`");
+        Assert.Equal(new[] { "ok", "a|b", "", "" }, new[] { p.NextToken(), p.NextToken(), p.NextToken(), p.NextToken() });
+    }
+
+    [Fact]
     public void Client_keeps_its_connection_after_MSG_and_reconnects_after_ERR()
     {
         foreach (var reply in new[] { "MSG|17", "ERR|17" })

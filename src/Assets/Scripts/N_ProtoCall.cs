@@ -462,8 +462,8 @@ public class Net_ST
     public void Call_MailGetPart(MonoBehaviour_Event _sender, string _mail_id, string _item_id) { m_netSocket.StartCoroutine(OFF_Load(null, () => { Send(_sender, MSG_TYPE.MAIL_GET_PART, "m_gp||" + _mail_id + "|" + _item_id); Call_InvenMoney(null); }, false)); }
     public void Call_MailRead(MonoBehaviour_Event _sender, string _mail_ids) { m_netSocket.StartCoroutine(OFF_Load(null, () => { Send(_sender, MSG_TYPE.MAIL_READ, "m_r||" + _mail_ids); Call_InvenMoney(null); }, false)); }
     public void Call_MailDel(MonoBehaviour_Event _sender, string _mail_ids) { Send(_sender, MSG_TYPE.MAIL_DEL, "m_d||" + _mail_ids); }
-    public void Call_MailSend(MonoBehaviour_Event _sender, string _fNum, string _senderName, string _title, string _text, string _data) { Send(_sender, MSG_TYPE.MAIL_SAND, "m_s||" + _fNum + "|" + _senderName + "|" + _title + "|" + _text + "|" + _data); }
-    public void Call_MailSand_Nick(MonoBehaviour_Event _sender, string _receiverName, string _senderName, string _title, string _text, string _data) { Send(_sender, MSG_TYPE.MAIL_SAND, "m_s_nick||" + _receiverName + "|" + _senderName + "|" + _title + "|" + _text + "|" + _data); }
+    public void Call_MailSend(MonoBehaviour_Event _sender, string _fNum, string _senderName, string _title, string _text, string _data) { Send(_sender, MSG_TYPE.MAIL_SAND, "m_s||" + _fNum + "|" + _senderName + "|" + CPC(_title) + "|" + CPC(_text) + "|" + _data); }
+    public void Call_MailSand_Nick(MonoBehaviour_Event _sender, string _receiverName, string _senderName, string _title, string _text, string _data) { Send(_sender, MSG_TYPE.MAIL_SAND, "m_s_nick||" + _receiverName + "|" + _senderName + "|" + CPC(_title) + "|" + CPC(_text) + "|" + _data); }
     public void Call_MailAdmin(MonoBehaviour_Event _sender, string _title, string _text, string _type = "") { Send(_sender, MSG_TYPE.MAIL_ADMIN, "m_s_admin||" + _type + "|" + CPC(_title) + "|" + CPC(_text)); }
 
     public void Call_SocialFriendCheck(MonoBehaviour_Event _sender, string _friends) { Send(_sender, MSG_TYPE.FRIEND_CHECK, "fc||" + _friends); }
@@ -718,7 +718,7 @@ public class Net_ST
                 _data.IsError = QueueObj.ERR_TYPE.ERR;
 
                 Receive_Copy(_resultType, _data);   // 발신 창으로 에러코드 복사
-                Receive_Copy(MSG_TYPE.CONNECT_BREAK, _data);    // 대기중인 대기창을 풀기위해 메세지큐의 제일 마지막 정보를 전송받은 결과로 대체
+                if (_data.m_sender != null) _data.m_sender.Event(MSG_TYPE.CONNECT_BREAK, _data.m_msg_receive);    // 대기중인 대기창을 풀기위해
 
                 if (_resultType == MSG_TYPE.SERVER_MSG_DUPLICATE_LOGIN)
                 {
@@ -1089,7 +1089,7 @@ public class Net_ST
             if (_result.m_netType == MSG_TYPE.SERVER_MSG_NOT_FOUND_ID)
             {
                 I.SAVETEXT("LOGIN_UID", string.Empty);
-                I.SAVETEXT("LOGIN_PASS", string.Empty);
+                PlayerPrefs.DeleteKey(I.Invers_233("LOGIN_PASS"));
             }
             Debug.LogError("네트워크 에러 Check_Login_2: " + _result.m_netType);
             if (completeAction != null) completeAction(_ar);
