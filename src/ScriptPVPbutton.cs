@@ -46,12 +46,12 @@ public class ScriptPVPbutton : MonoBehaviour, MonoBehaviour_Event {
             /////////////////////////////////////////////
             case "ok_메세지전송":
 
-                Sample_PVP_MESSAGE( _splitType[1] );
+                Sample_PVP_MESSAGE( _type.Substring( _type.IndexOf( '|' ) + 1 ) );
 
             break;
             case "ok_데이터전송":
 
-                Sample_PVP_DATA( _splitType[1] );
+                Sample_PVP_DATA( _type.Substring( _type.IndexOf( '|' ) + 1 ) );
 
             break;
         }

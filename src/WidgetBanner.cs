@@ -110,12 +110,13 @@ public class WidgetBanner : MonoBehaviour, MonoBehaviour_Event
                 else
                 {
                     UITexture ut = target.transform.Find("poster").gameObject.GetComponent<UITexture>();
-                    ut.mainTexture = www.texture;
-                    target.GetComponent<UISprite>().height = www.texture.height;
-                    target.GetComponent<BoxCollider>().size = new Vector3(target.GetComponent<BoxCollider>().size.x, www.texture.height, 0);
+                    Texture2D tex = www.texture;
+                    ut.mainTexture = tex;
+                    target.GetComponent<UISprite>().height = tex.height;
+                    target.GetComponent<BoxCollider>().size = new Vector3(target.GetComponent<BoxCollider>().size.x, tex.height, 0);
                     target.SetActive(true);
                     m_tableRepaint = true;
-                    Net_ST.I.eventImage.Add(url, www.texture);
+                    Net_ST.I.eventImage[url] = tex;
                 }
             }
             yield return new WaitForEndOfFrame();

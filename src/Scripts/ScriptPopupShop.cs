@@ -410,10 +410,11 @@ public class ScriptPopupShop : MonoBehaviour, MonoBehaviour_Event
                     }
                     if (www.error == null)
                     {
-                        texture.mainTexture = www.texture;
+                        Texture2D tex = www.texture;
+                        texture.mainTexture = tex;
                         m_tableRepaint = true;
 
-                        Net_ST.I.eventImage.Add(url, www.texture);
+                        Net_ST.I.eventImage[url] = tex;
                     }
                     else
                     {

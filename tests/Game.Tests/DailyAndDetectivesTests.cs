@@ -74,6 +74,7 @@ public class DailyAndDetectivesTests
             Assert.Contains("Sprite_New sprite=icon_new", p.Show());
             p.Send("tap Btn_Daily");
             var popup = p.WaitScreen(20, "PopupDailyQuest");
+            p.Send("tap Btn_Daily");   // again, with the popup open: nothing more opens
             Assert.Matches("Btn_EASY sprite=Btn_EASY \\[button\\]\\s+Label \"EASY\"\\s+star sprite=icon_star_01\\s+text \"\\+5\"", popup);
             Assert.Matches("Btn_NORMAL sprite=Btn_NORMAL \\[button\\]\\s+Locked", popup);
             p.Send("wait 0.5");
@@ -88,6 +89,7 @@ public class DailyAndDetectivesTests
             p.Send("tap Btn_List");
             var lobby = p.WaitScreen(30, "screen: MainScene", "Label_Gem \"" + reward + "\"");
             Assert.DoesNotContain("Sprite_New sprite=icon_new", lobby);
+            Assert.DoesNotContain("NullReferenceException", p.Errors);
         }
         using (var p = GameTests.Lobby(home))
         {

@@ -13,7 +13,7 @@ public sealed class Proc : IDisposable
 {
     static readonly string Root = FindRoot();
     readonly Process p;
-    readonly StringBuilder output = new StringBuilder();
+    readonly StringBuilder output = new StringBuilder(), errors = new StringBuilder();
     static FileStream gate;
     static int holders;
 
@@ -33,7 +33,7 @@ public sealed class Proc : IDisposable
         info.Environment["LC_ALL"] = lang;
         p = Process.Start(info);
         p.OutputDataReceived += (s, e) => { if (e.Data != null) lock (output) output.Append(e.Data).Append('\n'); };
-        p.ErrorDataReceived += (s, e) => { };
+        p.ErrorDataReceived += (s, e) => { if (e.Data != null) lock (errors) errors.Append(e.Data).Append('\n'); };
         p.BeginOutputReadLine();
         p.BeginErrorReadLine();
     }
@@ -81,6 +81,7 @@ public sealed class Proc : IDisposable
     }
 
     public string Output { get { lock (output) return output.ToString(); } }
+    public string Errors { get { lock (errors) return errors.ToString(); } }   // standard error: the game's Debug log
 
     public void Send(string line) { p.StandardInput.WriteLine(line); p.StandardInput.Flush(); }
 

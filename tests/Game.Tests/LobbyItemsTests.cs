@@ -69,6 +69,26 @@ public class LobbyItemsTests
     }
 
     [Fact]
+    public void Mail_receive_all_that_does_not_fit_keeps_the_mails_new_and_deletes_none_of_them()
+    {
+        var home = Proc.NewHome();
+        using var server = Proc.Server(home, Proc.ServerData(home, d => d["new_account"]["inven_max"] = 1));
+        using var player = Lobby(home);
+        Tap(player, "Btn_Mail");
+        player.WaitScreen(10, "확인하지 않은 메일이 2통 있습니다.");
+        Tap(player, "Btn_OK");
+        Tap(player, "Btn_ReceiveAll");
+        Assert.Equal(3, player.WaitScreen(10, "인벤내 공간이 부족합니다.").Split("Sprite_새메일").Length);
+        Tap(player, "Btn_OK");
+        Tap(player, "Btn_RemoveRead");
+        player.WaitScreen(10, "읽은 메일을 삭제 하시겠습니까?");
+        Tap(player, "Btn_OK");
+        player.Send("wait 1");
+        Assert.Contains("Item_1 sprite=mail_row", player.Show());
+        Assert.DoesNotMatch(@"> m_d\|\d+\|\d", server.Output);
+    }
+
+    [Fact]
     public void Mail_detail_without_attachments_deletes_at_once_with_unreceived_ones_asks_first()
     {
         using var server = Proc.Server();

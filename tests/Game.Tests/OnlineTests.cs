@@ -75,7 +75,10 @@ public class OnlineTests
     {
         var home = Proc.NewHome();
         using (var offline = Lobby(home))   // no server: no gems, so the lobby saves gold 100 for later
+        {
             offline.WaitScreen(10, "Label_Gem \"0\"");
+            Assert.Single(Regex.Matches(offline.Output, @"\[Toast\] READY_TOUCH\n"));   // the lobby is readied once
+        }
         using var server = Proc.Server();
         using var player = Lobby(home);
         InOrder(player.Output, "[Toast] CHECK_NOTICE", "[Toast] CHECK_LOGIN_SOCIAL", "[Toast] CHECK_LOGIN", "[Toast] CHECK_SOCIAL",

@@ -351,7 +351,7 @@ public class ScriptPopupOption : MonoBehaviour, MonoBehaviour_Event
         // 레이아웃 조정
         _Instance.transform.parent = transform;
         _Instance.transform.localScale = transform.localScale;
-        _Instance.transform.localPosition = transform.localPosition + new Vector3(0, 0, -1f); // -1 >> Z축
+        _Instance.transform.localPosition = new Vector3(0, 0, -1f); // -1 >> Z축
         _Instance.GetComponent<UIPanel>().depth = GetComponent<UIPanel>().depth + 10;
 
         return _Instance;

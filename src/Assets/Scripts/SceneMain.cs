@@ -172,6 +172,7 @@ public class SceneMain : MonoBehaviour, MonoBehaviour_Event
 		
 		this.m_UI_SATATE = _satate;
 		Check_Online();
+		if (this.m_UI_SATATE != _satate) return; // 오프라인: Check_Online 이 이미 READY_TOUCH 로 넘김
 		if (Debug.isDebugBuild)
 		{
 			STM.I.ShowToast(m_UI_SATATE.ToString(), string.Empty);
@@ -858,6 +859,7 @@ public class SceneMain : MonoBehaviour, MonoBehaviour_Event
     {
         if (m_UI_SATATE != UI_STATE.READY_TOUCH || !Net_ST.I.IsConnect()) { return; }
         GameObject popup = Make_Popup(m_PopupShop);
+        if (popup == null) { return; }
         popup.GetComponent<ScriptPopupShopLite>().Link_Label(m_Gem);
     }
 
@@ -959,6 +961,7 @@ public class SceneMain : MonoBehaviour, MonoBehaviour_Event
             return;
         }
         GameObject popup = Make_Popup(m_PopupRanking);
+        if (popup == null) { return; }
         popup.GetComponent<ScriptPopupRanking>().Init("주간 랭킹", "score_week");
     }
 
@@ -1115,6 +1118,7 @@ public class SceneMain : MonoBehaviour, MonoBehaviour_Event
     {
         if (m_UI_SATATE != UI_STATE.READY_TOUCH) { return; }
         GameObject popup = Make_Popup(Resources.Load<GameObject>("Prefabs/PopupCharacter"));
+        if (popup == null) { return; }
         popup.transform.localPosition = new Vector3(0, 0, 0);
     }
 
@@ -1163,6 +1167,7 @@ public class SceneMain : MonoBehaviour, MonoBehaviour_Event
     {
         if (m_UI_SATATE != UI_STATE.READY_TOUCH) { return; }
         GameObject popup = Make_Popup(Resources.Load<GameObject>("Prefabs/PopupDailyQuest"));
+        if (popup == null) { return; }
         popup.transform.localPosition = new Vector3(0, 0, 0);
         
     }

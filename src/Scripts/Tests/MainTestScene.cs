@@ -237,7 +237,7 @@ public class MainTestScene : MonoBehaviour
         string achievementKey = GetAchievementKey(achievementInput);
         if (string.IsNullOrEmpty(achievementKey))
         {
-            G.ShowNativeDialog("업적테스트", achievementKey + " 값을 읽을 수 없음 2");
+            G.ShowNativeDialog("업적테스트", AchievementInput.value + " 값을 읽을 수 없음 2");
             action(false, string.Empty);
             return;
         }

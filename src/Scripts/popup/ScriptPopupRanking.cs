@@ -150,6 +150,7 @@ public class ScriptPopupRanking: MonoBehaviour, MonoBehaviour_Event {
             try {
                 reward_obj _new;
                 _new = new reward_obj();
+                _new.item_row = -1;
                 string _type = msg.NextToken();
                 _new.a_val = int.Parse(msg.NextToken());
                 string[] rewards = msg.NextToken().Split(',');
@@ -205,7 +206,7 @@ public class ScriptPopupRanking: MonoBehaviour, MonoBehaviour_Event {
 
                     break;
                 }
-                m_listReward.Add(_new);
+                if (_new.item_row != -1) m_listReward.Add(_new);
             } catch (Exception e) {
                 Debug.Log("ScriptPopupMail.파싱 [" + i + "]열 에러:" + e.Message);
                 throw;
@@ -317,6 +318,7 @@ public class ScriptPopupRanking: MonoBehaviour, MonoBehaviour_Event {
                 ++idx;
                 if (m_listReward.Count <= idx) {
                     _icon.gameObject.SetActive(false);
+                    return;
                 }
 
                 reward = m_listReward[idx];

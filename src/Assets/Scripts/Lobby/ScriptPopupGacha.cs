@@ -127,7 +127,7 @@ public class ScriptPopupGacha : MonoBehaviour, MonoBehaviour_Event
 			
 			m_UI_SATATE = UI_STATE.READY_TOUCH;
 			Close();
-			break;
+			return;
 		default:
 			STM.I.Default_Event(this, this.transform, _msg_type, _msg);
 			m_UI_SATATE = UI_STATE.READY_TOUCH;

@@ -104,7 +104,7 @@ public class ScriptPopupMail : MonoBehaviour, MonoBehaviour_Event {
 
             m_tableRepaint = true;
 
-            Net_ST.I.Call_MailDel(this, tmp_mail_ids);
+            if (!string.IsNullOrEmpty(tmp_mail_ids)) Net_ST.I.Call_MailDel(this, tmp_mail_ids);
                 
             break;
         }
@@ -194,6 +194,7 @@ public class ScriptPopupMail : MonoBehaviour, MonoBehaviour_Event {
                             "인벤내 공간이 부족합니다.", 
                             "CallBack", 
                             "ok_수령실패");
+                        foreach (string key in m_dicRow.Keys) m_dicRow[key].transform.Find("Sprite_새메일").gameObject.SetActive(m_dicProduct[key].is_new);
                         m_UI_SATATE = UI_STATE.READY_TOUCH;
                         break;
                 }
@@ -278,7 +279,7 @@ public class ScriptPopupMail : MonoBehaviour, MonoBehaviour_Event {
                 temp_data.attach = msg.NextToken().Trim();
 
                 //타이틀을 파싱해서 첲머리 글꼴로 UI 갱신
-                string[] titles_parse = temp_data.title.Split(':');
+                string[] titles_parse = temp_data.title.Split(new char[] { ':' }, 2);
                 temp_data.title = titles_parse[(titles_parse.Length > 1) ? 1 : 0];
 
                 string tmp_row_name = "Item_" + ii;

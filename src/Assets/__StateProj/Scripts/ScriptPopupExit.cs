@@ -306,7 +306,7 @@ public class ScriptPopupExit : MonoBehaviour, MonoBehaviour_Event
 			_result.m_msg_receive.NextToken();
 			string _ver_new = _result.m_msg_receive.NextToken();
 			string _ver_old = Net_ST.I.LOADTEXT("OFFERWALL_VER", string.Empty);
-			_is_new = _ver_old != _ver_new;
+			_is_new = _result.IsError == Net_ST.QueueObj.ERR_TYPE.NONE && _ver_old != _ver_new;
 			if(_is_new)
 			{
 				string _storeType = string.Empty;

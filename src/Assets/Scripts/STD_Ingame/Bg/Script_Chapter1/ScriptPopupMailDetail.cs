@@ -280,11 +280,12 @@ public class ScriptPopupMailDetail : MonoBehaviour, MonoBehaviour_Event
             if (www.error != null)
                 yield break;
 
-            Debug.LogWarning("www tex : " + www.texture.width);
-            m_banner_img.mainTexture = www.texture;
-            target.GetComponent<UISprite>().height = www.texture.height;
+            Texture2D tex = www.texture;
+            Debug.LogWarning("www tex : " + tex.width);
+            m_banner_img.mainTexture = tex;
+            target.GetComponent<UISprite>().height = tex.height;
             target.GetComponent<BoxCollider>().size = new Vector3(
-                target.GetComponent<BoxCollider>().size.x, www.texture.height, 0);
+                target.GetComponent<BoxCollider>().size.x, tex.height, 0);
             target.SetActive(true);
             m_tableRepaint = true;
         }

@@ -422,9 +422,10 @@ public class ScriptPopupShopLite : MonoBehaviour, MonoBehaviour_Event {
                 {
                     yield break;
                 }
-                texture.mainTexture = www.texture;
+                Texture2D tex = www.texture;
+                texture.mainTexture = tex;
                 m_tableRepaint = true;
-                Net_ST.I.eventImage.Add(url, www.texture);
+                Net_ST.I.eventImage[url] = tex;
             }
             yield return new WaitForEndOfFrame();
         }
