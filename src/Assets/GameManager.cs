@@ -502,7 +502,7 @@ public class GameManager : Singleton<GameManager> {
         currentStage = stage;
 
         UISprite goalDoor = GameObject.FindGameObjectWithTag("Finish").GetComponent<UISprite>();
-        if (mazeDepth > 1)
+        if (mazeDepth <= 1)
         {
             goalDoor.spriteName = "door_1";
             finishDoors[1].gameObject.SetActive(true);

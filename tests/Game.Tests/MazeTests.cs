@@ -37,6 +37,16 @@ public class MazeTests
         }
     }
 
+    [Theory]
+    [InlineData(5, 5, 30, 2)]   // a path longer than the maze has cells
+    [InlineData(6, 6, 0, 200)]  // more branches than the answer path can give
+    public void GenerateMaze_ends_when_the_path_or_branches_asked_cannot_be_had(int w, int h, int pathLength, int branches)
+    {
+        var maze = new Maze(w, h, 0, 0, w - 1, h - 1, pathLength, branches, 1, 1, true);
+        Assert.True(System.Threading.Tasks.Task.Run(maze.GenerateMaze).Wait(30000));
+        Assert.True(Reachable(maze));
+    }
+
     static bool Reachable(Maze maze)
     {
         var seen = new HashSet<(int, int)> { (maze.StartingX, maze.StartingY) };

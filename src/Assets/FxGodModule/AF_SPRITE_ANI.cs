@@ -244,7 +244,12 @@ public class AF_SPRITE_ANI : MonoBehaviour {
         Init();
 
         if (string.IsNullOrEmpty(_filePath))
+        {
+            meshFilderObj.mesh = null;
+            m_ResData = null;
+            m_mesh_name_back = m_mesh_name;
             return;
+        }
         meshFilderObj.mesh = null;
 
         m_ResData = AF_STM.I.GetResource_Sprite(this, _filePath);
@@ -556,7 +561,7 @@ public class AF_SPRITE_ANI : MonoBehaviour {
 
     public void GetList_Render()
     {
-        GetList_Render(m_nowAnimation.FPS * m_dt);
+        GetList_Render(m_nowAnimation == null ? 0 : m_nowAnimation.FPS * m_dt);
     }
 
     public void GetList_Render(int KeyNum)
@@ -1007,7 +1012,7 @@ public class AF_SPRITE_ANI : MonoBehaviour {
                     break;
 
                 case 3: // TOGGLE 타입 : 0번 ~ b번 ~ * 0번부터 (b*2-2)번까지 c프레임마다 진행
-                    set_def_frame = (_overFrame / c % ((b * 2) - 2));
+                    set_def_frame = (_overFrame / c % Math.Max((b * 2) - 2, 1));
                     if (set_def_frame >= b)
                         set_def_frame = (b * 2) - set_def_frame - 2;
                     break;

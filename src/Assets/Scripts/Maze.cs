@@ -224,7 +224,10 @@ public class Maze {
             answerSeed = RandomStatic.RandomSeed ();
         }
         RandomStatic.SetSeed (answerSeed);
-        while (!AnswerRandomAlgorithm ()) {}
+        int tries = 0;
+        while (!AnswerRandomAlgorithm ()) {
+            if (++tries % 100000 == 0) pathLength = pathLength * 9 / 10;    // a length the walk does not reach: ask less
+        }
 
         if (branchSeed == 0) {
             branchSeed = RandomStatic.RandomSeed ();
@@ -434,7 +437,7 @@ public class Maze {
         switch (direction) {
         case DIRECTION.UP:
             if (block.top == null)
-                break;
+                return MazeForwardOneBlock (block);
             if (block.top.isBlockedSlot ()) {
                 block.top.wallBottom = false;
                 block.wallTop = false;
@@ -444,7 +447,7 @@ public class Maze {
             break;
         case DIRECTION.DOWN:
             if (block.bottom == null)
-                break;
+                return MazeForwardOneBlock (block);
             if (block.bottom.isBlockedSlot ()) {
                 block.bottom.wallTop = false;
                 block.wallBottom = false;
@@ -454,7 +457,7 @@ public class Maze {
             break;
         case DIRECTION.LEFT:
             if (block.left == null)
-                break;
+                return MazeForwardOneBlock (block);
             if (block.left.isBlockedSlot ()) {
                 block.left.wallRight = false;
                 block.wallLeft = false;
@@ -464,7 +467,7 @@ public class Maze {
             break;
         case DIRECTION.RIGHT:
             if (block.right == null)
-                break;
+                return MazeForwardOneBlock (block);
             if (block.right.isBlockedSlot ()) {
                 block.right.wallLeft = false;
                 block.wallRight = false;
@@ -657,9 +660,12 @@ public class Maze {
                 }
             }
         }
-        for (int i = 0; i < numberOfBranch;) {
-            if (MazeForwardOneBlock(proceedableBlocks [RandomStatic.Next (0, proceedableBlocks.Count)])){
+        for (int i = 0; i < numberOfBranch && proceedableBlocks.Count > 0;) {
+            MazeBlock block = proceedableBlocks [RandomStatic.Next (0, proceedableBlocks.Count)];
+            if (MazeForwardOneBlock(block)){
                 i++;
+            } else {
+                proceedableBlocks.Remove (block);
             }
         }
     }
@@ -679,7 +685,7 @@ public class Maze {
         switch (direction) {
         case DIRECTION.UP:
             if (block.top == null)
-                break;
+                return PunchForwardOneBlock (block);
             if (block.top.isBlockedSlot ()) {
                 block.top.wallBottom = false;
                 block.wallTop = false;
@@ -689,7 +695,7 @@ public class Maze {
             break;
         case DIRECTION.DOWN:
             if (block.bottom == null)
-                break;
+                return PunchForwardOneBlock (block);
             if (block.bottom.isBlockedSlot ()) {
                 block.bottom.wallTop = false;
                 block.wallBottom = false;
@@ -699,7 +705,7 @@ public class Maze {
             break;
         case DIRECTION.LEFT:
             if (block.left == null)
-                break;
+                return PunchForwardOneBlock (block);
             if (block.left.isBlockedSlot ()) {
                 block.left.wallRight = false;
                 block.wallLeft = false;
@@ -709,7 +715,7 @@ public class Maze {
             break;
         case DIRECTION.RIGHT:
             if (block.right == null)
-                break;
+                return PunchForwardOneBlock (block);
             if (block.right.isBlockedSlot ()) {
                 block.right.wallLeft = false;
                 block.wallRight = false;

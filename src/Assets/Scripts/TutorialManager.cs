@@ -127,7 +127,7 @@ public class TutorialManager : Singleton<TutorialManager> {
 	}
 
 	public TUTORIAL_STATE GetCurrentState(){
-		if (stateList == null) {
+		if (stateList == null || stateIndex >= stateList.Count) {
 			return TUTORIAL_STATE.NOTHING;
 		}
 		return stateList [stateIndex];
