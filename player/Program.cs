@@ -56,13 +56,19 @@ static class Program
         string arg = parts.Length > 1 ? parts[1].Trim() : "";
         switch (parts[0])
         {
-            case "wait": return double.Parse(arg, System.Globalization.CultureInfo.InvariantCulture);
+            case "wait":
+                if (double.TryParse(arg, System.Globalization.NumberStyles.Float | System.Globalization.NumberStyles.AllowThousands, System.Globalization.CultureInfo.InvariantCulture, out double seconds)) return seconds;
+                Console.Out.WriteLine("wait: no seconds " + arg);
+                break;
             case "show": Display.Print(); break;
             case "scene": Console.Out.WriteLine("scene " + SceneManager.GetActiveScene().name); break;
             case "quit": Application.Quit(); break;
             case "pause": case "resume": EngineLoop.ApplicationPause(parts[0] == "pause"); break;
             case "answer": VoxelBusters.NativePlugins.UI.NextAlertButtons.Enqueue(arg); break;
-            case "key": Input.PressKey((KeyCode)Enum.Parse(typeof(KeyCode), arg, true)); break;
+            case "key":
+                if (Enum.TryParse(arg, true, out KeyCode key)) Input.PressKey(key);
+                else Console.Out.WriteLine("key: no key " + arg);
+                break;
             case "swipe": Swipe(arg); break;
             case "tap":
                 {

@@ -248,4 +248,31 @@ public class AdsTests
         player.Send("wait 1");
         Assert.Equal(2, player.Output.Split("[Dialog] 탭조이 차감").Length);
     }
+
+    // ---- the rules they rest on, through the game's own classes ----
+
+    [Fact]
+    public void Banner_loads_again_after_a_failed_load_and_a_move_keeps_the_count_of_popups_over_it()
+    {
+        PlatformTests.UseHome(Proc.NewHome());
+        var banner = new CustomBannerAd();
+        banner.Init();
+        try
+        {
+            // Not a test device: the load fails; once it is, the same show loads it.
+            AdmobHelper.IgnoreCheckAdmobTestDevice = false;
+            banner.UpdateViewState();
+            PlatformTests.Frames(() => banner.State == CustomBannerAd.AdState.FailedToLoad);
+            AdmobHelper.IgnoreCheckAdmobTestDevice = true;
+            banner.UpdateViewState();
+            PlatformTests.Frames(() => banner.State == CustomBannerAd.AdState.Showing, 3);
+            // Moved while a popup hides it: the popup's close shows it again, at the new place.
+            banner.SetViewStateRef(false);
+            banner.ChangeAdPosition(BannerAdPositionType.Top);
+            banner.SetViewStateRef(true);
+            PlatformTests.Frames(() => banner.State == CustomBannerAd.AdState.Showing, 3);
+            Assert.Contains(GoogleMobileAds.Api.BannerView.Live, b => b.Position == GoogleMobileAds.Api.AdPosition.Top && b.IsShown);
+        }
+        finally { banner.ForceHide(); AdmobHelper.IgnoreCheckAdmobTestDevice = false; }
+    }
 }

@@ -10,7 +10,7 @@ using VoxelBusters.NativePlugins;
 using Xunit;
 
 // Social sign-in, achievements, leaderboards, device services and the SDK test scene (MainTestScene), as the program runs them;
-// then the offline queue and the content files the jobs rest on, through the game's own classes.
+// then the offline queue, the error log and the content files the jobs rest on, through the game's own classes.
 public class PlatformTests
 {
     // The lobby, past the boot steps (English: no terms popup).
@@ -301,6 +301,26 @@ public class PlatformTests
         Frames(0.3);
         Assert.Single(Net_ST.I.LOADTEXT("ClearedAchievements", "").Split(',').Where(k => k == "rule_done"));
         Assert.Equal("", Net_ST.I.LOADTEXT("AchievementSaveListKey", ""));
+
+        // A report that fails (signed out before it ran) is not taken as cleared: the next one reports it.
+        G.Platform.LogoutAuth(ServiceType.Google);
+        game.SetAchievementComplete("rule_late");
+        Frames(() => !G.Platform.IsAuth(ServiceType.Google));
+        auth = new AuthResult();
+        G.Platform.StartCoroutine(G.Platform.ProcessAuth(ServiceType.Google, auth));
+        Frames(() => auth.IsSuccess);
+        game.SetAchievementComplete("rule_late");
+        Frames(() => NPBinding.GameServices.CreateAchievementWithGlobalID("rule_late").Completed, 3);
+    }
+
+    [Fact]
+    public void Error_logs_are_kept_one_after_another_and_the_last_is_read_back()
+    {
+        UseHome(Proc.NewHome());
+        G.App.SaveErrorLog("first");
+        G.App.SaveErrorLog("second");
+        Assert.Equal((2, "second"), (G.App.GetErrorLogCount(), G.App.GetLastErrorLog()));
+        Assert.Equal("first", Net_ST.I.LOADTEXT("AppErrorLog_0", ""));
     }
 
     [Fact]
@@ -335,9 +355,9 @@ public class PlatformTests
 
     // ---- in-process helpers: the engine stand-in's frames, a home for PlayerPrefs and files, a small web server ----
 
-    static void UseHome(string home) { Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", Path.Combine(home, ".config")); }
+    internal static void UseHome(string home) { Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", Path.Combine(home, ".config")); }
 
-    static void Frames(Func<bool> done, double seconds = 10)
+    internal static void Frames(Func<bool> done, double seconds = 10)
     {
         var until = DateTime.Now.AddSeconds(seconds);
         while (!done())

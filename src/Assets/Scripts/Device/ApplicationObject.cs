@@ -131,6 +131,7 @@ public class ApplicationObject : MonoBehaviour
         var index = GetErrorLogCount();
         var key = string.Format("AppErrorLog_{0}", index);
         Net_ST.I.SAVETEXT(key, errorLog);
+        Net_ST.I.SAVETEXT("AppErrorLogCount", (index + 1).ToString());
     }
 
     private void CheckUnityCrash()

@@ -9,6 +9,7 @@ using ILoginResult = Facebook.Unity.ILoginResult;
 
 public class FacebookService : IPlatformService, IAuthBase {
 	private AccessToken _accessToken;
+	private bool _isInitFailed;
 
 	private List<Action<ILoginResult>> _fbLoginCallbackList = new List<Action<ILoginResult>>();
 
@@ -45,6 +46,7 @@ public class FacebookService : IPlatformService, IAuthBase {
 		if (FB.IsInitialized) {
 			FB.ActivateApp();
 		} else {
+			_isInitFailed = true;
 			Debug.LogError("Failed to Initialize the Facebook SDK");
 		}
 	}
@@ -99,8 +101,11 @@ public class FacebookService : IPlatformService, IAuthBase {
 		authResult.IsSuccess = false;
 		var loginResult = false;
 
-		while (!FB.IsInitialized) {
+		while (!FB.IsInitialized && !_isInitFailed) {
 			yield return null;
+		}
+		if (!FB.IsInitialized) {
+			yield break;
 		}
 
 		Debug.Log("Facebook init ok");

@@ -202,8 +202,6 @@ public class GameService : GameSupportBase, IPlatformService, IAuthBase {
 					return;
 				}
 
-				AddClearedAchievement(key);
-
 				if (BuildSettings.Build == BuildType.Test) {
 					Debug.Log("Skeleton: " + string.Format("key: {0}", key));
 				}
@@ -229,6 +227,9 @@ public class GameService : GameSupportBase, IPlatformService, IAuthBase {
 								Debug.Log("Skeleton: ReportProgressWithGlobalID Error: " + error);
 							} else {
 								Debug.Log("Skeleton: ReportProgressWithGlobalID Success");
+								if (!_clearedAchievements.Contains(key)) {
+									AddClearedAchievement(key);
+								}
 							}
 
 							G.Ads.BannerAd.Hide(BannerAdHideTime);

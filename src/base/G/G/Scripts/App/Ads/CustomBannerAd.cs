@@ -132,7 +132,7 @@ public class CustomBannerAd
     public void ChangeAdPosition(BannerAdPositionType positionType)
 	{
         DefaultAdPosition = positionType;
-        SetViewStateRef(_isShowing, positionType);
+        if (IsInitialized) { UpdateViewState(positionType); }
     }
 
     public void SetViewStateRef(bool viewState, BannerAdPositionType positionType = BannerAdPositionType.Default, int height = BANNER_AD_HEIGHT_AUTO, AdSize adSize = null)
@@ -450,10 +450,11 @@ public class CustomBannerAd
 		else
 		{
 			Load(positionType, height);
+			if (height == BANNER_AD_HEIGHT_AUTO) { _currentAdSize = null; } // auto size: a refresh keeps the banner
 		}
 
         while (State == AdState.Loading) { yield return null; }
-        if (State == AdState.FailedToLoad) yield break;
+        if (State == AdState.FailedToLoad) { _isShowing = false; yield break; }
 
 		
         if (BuildSettings.Build == BuildType.Test) { Debug.Log("ASNDLK2nklsad: Show()"); }

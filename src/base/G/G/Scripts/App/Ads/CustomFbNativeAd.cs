@@ -61,6 +61,7 @@ public class CustomFbNativeAd
 
         if (G.AdsSettings.FacebookNativeAdCacheCount <= 0)
         {
+            if (loadedAction != null) { loadedAction.Invoke(false, null); }
             IsLoading = false;
             yield break;
         }
