@@ -80,10 +80,6 @@ public class NetSocket : MonoBehaviour
 
 
 
-	private static Predicate<byte> rt;
-
-
-
 	private List<string> m_MSG = new List<string>(0);
 
 
