@@ -42,7 +42,7 @@ public class MSG_paser
 
 	{
 
-		this.Text = text.TrimEnd(new char[1]);
+		this.Text = text.TrimEnd('\0');
 
 		this.SetSeek(Seek);
 

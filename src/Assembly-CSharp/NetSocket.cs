@@ -508,7 +508,7 @@ public class NetSocket : MonoBehaviour
 
 		{
 
-			string[] messages = merged.Substring(0, merged.LastIndexOf('\0')).Split(new char[1]);
+			string[] messages = merged.Substring(0, merged.LastIndexOf('\0')).Split('\0');
 
 			for (int i = 0; i < messages.Length; i++)
 
