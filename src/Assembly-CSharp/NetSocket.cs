@@ -663,21 +663,7 @@ public class NetSocket : MonoBehaviour
 
 						string body = sandMsg.Substring(secondBar + 1);
 
-						sandMsg = string.Concat(new object[]
-
-						{
-
-							result,
-
-							"|",
-
-							this.Chunk8(body),
-
-							"|",
-
-							body
-
-						});
+						sandMsg = result + "|" + this.Chunk8(body) + "|" + body;
 
 					}
 
