@@ -927,7 +927,7 @@ public class NetSocket : MonoBehaviour
 
 		}
 
-		int hash = (int)(this.ChunkKey ^ G.BuildSettings.ServerChunk);
+		int hash = this.ChunkKey ^ G.BuildSettings.ServerChunk;
 
 		int i = bytes.Length - 1;
 
@@ -937,7 +937,7 @@ public class NetSocket : MonoBehaviour
 
 		{
 
-			hash ^= (int)bytes[i] << (shift += (int)bytes[i]) % 9;
+			hash ^= bytes[i] << (shift += bytes[i]) % 9;
 
 			i--;
 

@@ -27,7 +27,7 @@ public class STM
 
     STM()
     {
-        Screen.sleepTimeout = (int)SleepTimeout.NeverSleep;
+        Screen.sleepTimeout = SleepTimeout.NeverSleep;
 
         try
         {
