@@ -246,7 +246,7 @@ public class NetSocket : MonoBehaviour
 
 			IAsyncResult asyncResult = this.Sock.BeginConnect(this.m_URL, G.BuildSettings.ServerPort, null, null);
 
-			bool waited = asyncResult.AsyncWaitHandle.WaitOne(7000, true);
+			asyncResult.AsyncWaitHandle.WaitOne(7000, true);
 
 			if (this.Sock.Connected)
 

@@ -176,8 +176,7 @@ public class ResourceManager : MonoBehaviour
 
 			if (!downloader.isError)
 			{
-				var t = texDl.texture;
-				request.Texture2D = t;
+				request.Texture2D = texDl.texture;
 				request.IsLoaded = true;
 
 				yield break;
