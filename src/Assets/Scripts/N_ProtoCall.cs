@@ -714,7 +714,7 @@ public class Net_ST
             string _rootMsg = _parser.NextToken();
             if (_rootMsg == "ERR")  // 1.Error
             {
-                MSG_TYPE _resultType = (MSG_TYPE)(1000 + int.Parse(_parser.NextToken()));
+                MSG_TYPE _resultType = MSG_TYPE.SERVER_MSG_START + int.Parse(_parser.NextToken());
                 _data.IsError = QueueObj.ERR_TYPE.ERR;
 
                 Receive_Copy(_resultType, _data);   // 발신 창으로 에러코드 복사
@@ -741,7 +741,7 @@ public class Net_ST
             {
                 int _num = int.Parse(_parser.NextToken());
 
-                if ((MSG_TYPE)(1000 + _num) == MSG_TYPE.SERVER_MSG_DUPLICATE_LOGIN)
+                if (MSG_TYPE.SERVER_MSG_START + _num == MSG_TYPE.SERVER_MSG_DUPLICATE_LOGIN)
                 {
                     m_alert_receiver.Event(MSG_TYPE.SERVER_MSG_DUPLICATE_LOGIN, new MSG_paser(_msg));
                     Call_Logout(null);
@@ -749,7 +749,7 @@ public class Net_ST
                 }
 
                 _data.IsError = QueueObj.ERR_TYPE.MSG;
-                Receive_Copy((MSG_TYPE)(1000 + _num), _data); // 발신 창으로 에러코드 복사
+                Receive_Copy(MSG_TYPE.SERVER_MSG_START + _num, _data); // 발신 창으로 에러코드 복사
                 return;
             }
             else if (!m_netSocket.IsTrueChunk(_parser))  // 3. 청크값 이상
