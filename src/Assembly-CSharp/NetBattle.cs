@@ -20,7 +20,7 @@ public class NetBattle
 
 
 
-	public NetBattle.PVP_STATE STATE;
+	public PVP_STATE STATE;
 
 	public string m_ROOM_id;
 
@@ -40,7 +40,7 @@ public class NetBattle
 
 	{
 
-		this.STATE = NetBattle.PVP_STATE.OFF;
+		this.STATE = PVP_STATE.OFF;
 
 		this.m_ENEMY_id = null;
 

@@ -84,7 +84,7 @@ public class NetSocket : MonoBehaviour
 
 
 
-	private List<NetSocket.MSG_QUEUE_OBJ> m_List_MSG_queue = new List<NetSocket.MSG_QUEUE_OBJ>();
+	private List<MSG_QUEUE_OBJ> m_List_MSG_queue = new List<MSG_QUEUE_OBJ>();
 
 
 
@@ -328,7 +328,7 @@ public class NetSocket : MonoBehaviour
 
 				this.Sock = null;
 
-				this.m_List_MSG_queue.Add(new NetSocket.MSG_QUEUE_OBJ(MSG_TYPE.SERVER_NOTFOUND, string.Empty));
+				this.m_List_MSG_queue.Add(new MSG_QUEUE_OBJ(MSG_TYPE.SERVER_NOTFOUND, string.Empty));
 
 			}
 
@@ -526,7 +526,7 @@ public class NetSocket : MonoBehaviour
 
 			}
 
-			this.m_MergeBuff.RemoveRange(0, this.m_MergeBuff.FindLastIndex(new Predicate<byte>(NetSocket.FindEnd)) + 1);
+			this.m_MergeBuff.RemoveRange(0, this.m_MergeBuff.FindLastIndex(FindEnd) + 1);
         }
 
 		if (this.Sock != null && this.Sock.Connected)
