@@ -225,7 +225,7 @@ public class NetSocket : MonoBehaviour
 
 		}
 
-		this.m_URL = (UnityEngine.Debug.isDebugBuild ? G.BuildSettings.ServerUrl_TEST : G.BuildSettings.ServerUrl_LIVE);
+		this.m_URL = (Debug.isDebugBuild ? G.BuildSettings.ServerUrl_TEST : G.BuildSettings.ServerUrl_LIVE);
 
 		IPAddress ipAddress = this.GetIpAddress(this.m_URL);
 
@@ -762,7 +762,7 @@ public class NetSocket : MonoBehaviour
 
 			{
 
-				UnityEngine.Debug.Log("서버:" + _msg);
+				Debug.Log("서버:" + _msg);
 
 			}
 
