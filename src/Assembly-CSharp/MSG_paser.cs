@@ -196,7 +196,7 @@ public class MSG_paser
 
 	{
 
-		this.seek_new = (this.seek_old = index);
+		this.seek_new = this.seek_old = index;
 
 	}
 
