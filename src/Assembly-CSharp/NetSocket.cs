@@ -334,7 +334,7 @@ public class NetSocket : MonoBehaviour
 
 		}
 
-		catch (Exception ex2)
+		catch (Exception ex)
 
 		{
 
@@ -342,7 +342,7 @@ public class NetSocket : MonoBehaviour
 
 			{
 
-				Debug.Log("Socket 연결 실패 : " + ex2.Message);
+				Debug.Log("Socket 연결 실패 : " + ex.Message);
 
 			}
 
@@ -850,9 +850,9 @@ public class NetSocket : MonoBehaviour
 
 		{
 
-			string msg2 = text.Substring(text.LastIndexOf("PVP_M|") + 6);
+			string msg = text.Substring(text.LastIndexOf("PVP_M|") + 6);
 
-			Net_ST.I.SYSTEM_MESSAGE(MSG_TYPE.PVP_MSG, msg2);
+			Net_ST.I.SYSTEM_MESSAGE(MSG_TYPE.PVP_MSG, msg);
 
 		}
 
