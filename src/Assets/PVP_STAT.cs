@@ -1,4 +1,4 @@
-// For PVP_INFO.AsPvpStat (Net_00.cs), from the PvP game this net code came with; nothing calls it.
+// Used by PVP_INFO.AsPvpStat (Net_00.cs), which nothing calls.
 public class PVP_STAT
 {
     public int playerNo;
