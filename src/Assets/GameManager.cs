@@ -569,36 +569,36 @@ public class GameManager : Singleton<GameManager> {
 	public void GameStartDaily(DIFFICULTY difficulty){
         int min = 0;
         int max = 0;
-        int[] x = new int[] { 30, 35, 40, 45, 50,
+        int[] pathLen = new int[] { 30, 35, 40, 45, 50,
                                       75, 80, 85, 90, 95, 100, 105, 110, 115,
                                       100, 105, 110, 115, 120, 125, 130, 135, 140, 145, 150,
                                       125, 130, 135, 140, 145, 150, 155, 160, 165, 170, 175, 180, 185, 190 };
 
 
-        int[] pathLen = new int[]   {   4, 4, 5, 5, 6,
+        int[] branches = new int[]  {   4, 4, 5, 5, 6,
                                         6, 7, 7, 8, 8, 9, 9, 10, 10,
                                         11, 11, 12, 12, 13, 13, 14, 14, 15, 15, 15,
                                         16, 16, 16, 17, 17, 17, 18, 18, 18, 20, 20, 20, 21, 22
                                     };
 
-        int[] branches = new int[] {    11, 12, 13, 14, 15,
+        int[] mapY = new int[] {    11, 12, 13, 14, 15,
                                         19, 20, 21, 22, 23, 24, 25, 26, 27,
                                         24, 25, 26, 27, 28, 29, 30, 31, 32, 33, 34,
                                         29, 30, 31, 32, 33, 34, 35, 36, 37, 38, 39, 40, 41, 42
                                     };
-        int y = 0;
+        int mapX = 0;
         switch(difficulty)
         {
-            case DIFFICULTY.EASY: min = 0; max = 5; y = 10; break;
-            case DIFFICULTY.NORMAL: min = 5; max = 14; y = 18; break;
-            case DIFFICULTY.HARD: min = 14; max = 25; y = 23; break;
-            case DIFFICULTY.HELL: min = 25; max = branches.Length; y = 28; break;
+            case DIFFICULTY.EASY: min = 0; max = 5; mapX = 10; break;
+            case DIFFICULTY.NORMAL: min = 5; max = 14; mapX = 18; break;
+            case DIFFICULTY.HARD: min = 14; max = 25; mapX = 23; break;
+            case DIFFICULTY.HELL: min = 25; max = mapY.Length; mapX = 28; break;
         }
         stageNumber.text = difficulty.ToString();
         dailyManager.isDaily = true;
         dailyManager.difficulty = difficulty;
         SetGameMode(false, false, false);
-        GameStartDaily(y, branches, x, pathLen, min, max);
+        GameStartDaily(mapX, mapY, pathLen, branches, min, max);
 	}
 
     public void GameStartDaily(int mapX, int[] mapY, int[] pathLen, int[] branches, 
