@@ -302,14 +302,14 @@ public class GameManager : Singleton<GameManager> {
         }else{
             stage = int.Parse(currentStage);
         }
-        stage = ((stage -1)%80) +1;
+        stage = ((stage -1)%DataManager.STAGES) +1;
 
         int rewardGold;
         int reward2 = Singleton<DataManager>.Instance.GameClear(currentEp, stage, star, out rewardGold);
        
 
 
-        if(stage == 80){
+        if(stage == DataManager.STAGES){
             switch (currentEp){
                 case 1:
                     Debug.Log("achievement_novice - done");
@@ -428,12 +428,12 @@ public class GameManager : Singleton<GameManager> {
         }else{
             stage = int.Parse(currentStage);
         }
-        stage = ((stage - 1) % 80) + 1;
-        if (stage >= 80)
+        stage = ((stage - 1) % DataManager.STAGES) + 1;
+        if (stage >= DataManager.STAGES)
             return;
         
         bool ignore = false, big = false, multi = false;
-        StageData data = Singleton<DataManager>.Instance.stageDataList.stageDataList[(currentEp - 1) * 80 + stage];
+        StageData data = Singleton<DataManager>.Instance.stageDataList.stageDataList[(currentEp - 1) * DataManager.STAGES + stage];
         int[] types = new int[]{ data.Type, data.Type2, data.Type3 };
         for( int i=0; i<types.Length; i++ ){
             if( types[i] == 2 ) multi = true;
@@ -459,7 +459,7 @@ public class GameManager : Singleton<GameManager> {
             stage = int.Parse(currentStage);
         }
 
-        stage = ((stage - 1) % 80) + 1;
+        stage = ((stage - 1) % DataManager.STAGES) + 1;
 
         resultUI.gameObject.SetActive(false);
         GameStart(currentEp, stage);
@@ -757,12 +757,12 @@ public class GameManager : Singleton<GameManager> {
 			loader.CreateBigMaze(s, s);
 		}
         
-		mazeDepth = GetMultiMapDepth(((episode-1)*80 + stage).ToString("D3"));
+		mazeDepth = GetMultiMapDepth(((episode-1)*DataManager.STAGES + stage).ToString("D3"));
 		Maze data = Singleton<MazeLoader>.Instance.CurrentMaze;
         timeTotal = ((data.Width * data.Height) / 10 + 38) * 2 * mazeDepth + character.additionalTime;
 
 		currentEp = episode;
-        currentStage = ((episode-1)*80 + stage).ToString("D3");
+        currentStage = ((episode-1)*DataManager.STAGES + stage).ToString("D3");
 
 		UISprite goalDoor = GameObject.FindGameObjectWithTag("Finish").GetComponent<UISprite>();
 		if (mazeDepth > 1)

@@ -20,7 +20,7 @@ public class ResultUI : MonoBehaviour {
 			WealthManager.Instance.AddGem(reward + gold);
 		}
 		// No next stage after an episode's stage 80.
-		btnNext.SetActive(!Singleton<DailyQuestManager>.Instance.isDaily && GameManager.Instance.Stage % 80 != 0);
+		btnNext.SetActive(!Singleton<DailyQuestManager>.Instance.isDaily && GameManager.Instance.Stage % DataManager.STAGES != 0);
 	}
 
 	public void ShowFail() {

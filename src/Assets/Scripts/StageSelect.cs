@@ -118,7 +118,7 @@ public class StageSelect : MonoBehaviour {
 		}
 
 		bool m = false,b = false, mu = false;
-		StageData data = stageList.stageDataList[((ep-1) * 80) + (st-1)];
+		StageData data = stageList.stageDataList[((ep-1) * DataManager.STAGES) + (st-1)];
 		int[] types = new int[3]{data.Type,data.Type2,data.Type3};
 		for(int i = 0 ; i < types.Length ; i++){
 			if(types[i] == 2) mu = true;

@@ -67,7 +67,7 @@ public class EpisodeSelector : MonoBehaviour {
 		}
 		else
 		{
-			if (cleard == 80)
+			if (cleard == DataManager.STAGES)
 			{
 				Lock(false);
 				

@@ -52,7 +52,7 @@ public class MazeLoader : Singleton<MazeLoader>
     {
         isMazeLoaded = false;
         this.maze = new Maze();
-        this.maze.LoadMaze("Maze/" + ((int.Parse(episode) - 1) * 80 + int.Parse(stage)).ToString("D3"));
+        this.maze.LoadMaze("Maze/" + ((int.Parse(episode) - 1) * DataManager.STAGES + int.Parse(stage)).ToString("D3"));
         isMazeLoaded = true;
     }
 
