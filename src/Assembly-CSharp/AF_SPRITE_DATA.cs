@@ -117,7 +117,7 @@ public class AF_SPRITE_DATA
 
             this.isEmpty = false;
 
-            float num = notMiddleCal ? 0f : (frame - (float)tickA.FRAME) / (float)(tickB.FRAME - tickA.FRAME);
+            float num = notMiddleCal ? 0f : (frame - tickA.FRAME) / (tickB.FRAME - tickA.FRAME);
 
             this.TICK_TYPE = tickA.TICK_TYPE;
 
@@ -141,13 +141,13 @@ public class AF_SPRITE_DATA
 
             this.BLEND = tickA.BLEND;
 
-            this.COLOR.a = (byte)((float)tickA.COLOR.a + (float)(tickB.COLOR.a - tickA.COLOR.a) * num);
+            this.COLOR.a = (byte)(tickA.COLOR.a + (tickB.COLOR.a - tickA.COLOR.a) * num);
 
-            this.COLOR.r = (byte)((float)tickA.COLOR.r + (float)(tickB.COLOR.r - tickA.COLOR.r) * num);
+            this.COLOR.r = (byte)(tickA.COLOR.r + (tickB.COLOR.r - tickA.COLOR.r) * num);
 
-            this.COLOR.g = (byte)((float)tickA.COLOR.g + (float)(tickB.COLOR.g - tickA.COLOR.g) * num);
+            this.COLOR.g = (byte)(tickA.COLOR.g + (tickB.COLOR.g - tickA.COLOR.g) * num);
 
-            this.COLOR.b = (byte)((float)tickA.COLOR.b + (float)(tickB.COLOR.b - tickA.COLOR.b) * num);
+            this.COLOR.b = (byte)(tickA.COLOR.b + (tickB.COLOR.b - tickA.COLOR.b) * num);
 
             this.TagFRAME = tickA.TagFRAME;
 
@@ -263,11 +263,11 @@ public class AF_SPRITE_DATA
 
         br.BaseStream.Seek(4L, SeekOrigin.Current);
 
-        br.BaseStream.Seek((long)(br.ReadInt32() * 12), SeekOrigin.Current);
+        br.BaseStream.Seek(br.ReadInt32() * 12, SeekOrigin.Current);
 
         br.BaseStream.Seek(4L, SeekOrigin.Current);
 
-        br.BaseStream.Seek((long)(br.ReadInt32() * 16), SeekOrigin.Current);
+        br.BaseStream.Seek(br.ReadInt32() * 16, SeekOrigin.Current);
 
         br.BaseStream.Seek(4L, SeekOrigin.Current);
 
@@ -319,11 +319,11 @@ public class AF_SPRITE_DATA
 
                     tick.FRAME = br.ReadInt32();
 
-                    tick.POS = new Vector2((float)br.ReadInt32() / 1024f, (float)br.ReadInt32() / 1024f);
+                    tick.POS = new Vector2(br.ReadInt32() / 1024f, br.ReadInt32() / 1024f);
 
-                    tick.SCALE = new Vector2((float)br.ReadInt32() / 1024f, (float)br.ReadInt32() / 1024f);
+                    tick.SCALE = new Vector2(br.ReadInt32() / 1024f, br.ReadInt32() / 1024f);
 
-                    tick.ROT = (float)br.ReadInt32() / 1024f;
+                    tick.ROT = br.ReadInt32() / 1024f;
 
                     tick.BLEND = br.ReadInt32();
 
@@ -355,13 +355,13 @@ public class AF_SPRITE_DATA
 
                     {
 
-                        tick.LT = new Vector2((float)br.ReadInt32() / 1024f, (float)br.ReadInt32() / 1024f);
+                        tick.LT = new Vector2(br.ReadInt32() / 1024f, br.ReadInt32() / 1024f);
 
-                        tick.RT = new Vector2((float)br.ReadInt32() / 1024f, (float)br.ReadInt32() / 1024f);
+                        tick.RT = new Vector2(br.ReadInt32() / 1024f, br.ReadInt32() / 1024f);
 
-                        tick.LB = new Vector2((float)br.ReadInt32() / 1024f, (float)br.ReadInt32() / 1024f);
+                        tick.LB = new Vector2(br.ReadInt32() / 1024f, br.ReadInt32() / 1024f);
 
-                        tick.RB = new Vector2((float)br.ReadInt32() / 1024f, (float)br.ReadInt32() / 1024f);
+                        tick.RB = new Vector2(br.ReadInt32() / 1024f, br.ReadInt32() / 1024f);
 
                     }
 
@@ -454,9 +454,9 @@ public class AF_SPRITE_DATA
 
         br.BaseStream.Seek(4L, SeekOrigin.Current);
 
-        this.img_Width = (float)br.ReadInt32();
+        this.img_Width = br.ReadInt32();
 
-        this.img_Height = (float)br.ReadInt32();
+        this.img_Height = br.ReadInt32();
 
     }
 

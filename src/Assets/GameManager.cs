@@ -705,7 +705,7 @@ public class GameManager : Singleton<GameManager> {
         {
             return;
         }
-        GameObject placed = Instantiate(bomb, bombParent.transform, false) as GameObject;
+        GameObject placed = Instantiate(bomb, bombParent.transform, false);
         Bomb placedBomb = placed.GetComponent<Bomb>();
 
         int blockSize = Singleton<MazeLoader>.Instance.blockSize;

@@ -151,13 +151,13 @@ public class EpisodeSelector : MonoBehaviour {
 
 		string value;
 		value = hex.Substring(0, 2);
-		red = (float)int.Parse(value, NumberStyles.HexNumber) / 255.0f;
+		red = int.Parse(value, NumberStyles.HexNumber) / 255.0f;
 
 		value = hex.Substring(2, 2);
-		green = (float)int.Parse(value, NumberStyles.HexNumber) / 255.0f;
+		green = int.Parse(value, NumberStyles.HexNumber) / 255.0f;
 
 		value = hex.Substring(4, 2);
-		blue = (float)int.Parse(value, NumberStyles.HexNumber) / 255.0f;
+		blue = int.Parse(value, NumberStyles.HexNumber) / 255.0f;
 
 		return new Color(red, green, blue);
 	}

@@ -20,9 +20,9 @@ public class ScoreSystem : MonoBehaviour
         }
         else
         {
-            progress.value = ((float)manager.timeTotal - (float)manager.timeElapsed) / ((float)manager.timeTotal - manager.character.additionalTime);
+            progress.value = (manager.timeTotal - manager.timeElapsed) / (manager.timeTotal - manager.character.additionalTime);
 
-            float timeLeft = (float)manager.timeElapsed;
+            float timeLeft = manager.timeElapsed;
             if (manager.character.additionalTime > timeLeft)
             {
                 label.text = (manager.character.additionalTime - timeLeft).ToString("F1");
