@@ -22,10 +22,10 @@ public class ScoreSystem : MonoBehaviour
         {
             progress.value = (manager.timeTotal - manager.timeElapsed) / (manager.timeTotal - manager.character.additionalTime);
 
-            float timeLeft = manager.timeElapsed;
-            if (manager.character.additionalTime > timeLeft)
+            float elapsed = manager.timeElapsed;
+            if (manager.character.additionalTime > elapsed)
             {
-                label.text = (manager.character.additionalTime - timeLeft).ToString("F1");
+                label.text = (manager.character.additionalTime - elapsed).ToString("F1");
             }
             else
             {
