@@ -208,11 +208,11 @@ public class GameManager : Singleton<GameManager> {
    
 
     public void ShowCharacterUI() {
-        var obj = Instantiate(Resources.Load<GameObject>("Prefabs/PopupCharacter"), GameObject.Find("PopupPanel").transform, false);
+        Instantiate(Resources.Load<GameObject>("Prefabs/PopupCharacter"), GameObject.Find("PopupPanel").transform, false);
     }
 
     public void ShowPauseUI() {
-        var obj = Instantiate(Resources.Load<GameObject>("Prefabs/PopupPause"), GameObject.Find("PopupPanel").transform, false);
+        Instantiate(Resources.Load<GameObject>("Prefabs/PopupPause"), GameObject.Find("PopupPanel").transform, false);
     }
 
     public void StageSelectUIInitialize(int ep){
@@ -352,11 +352,11 @@ public class GameManager : Singleton<GameManager> {
             extra = false;
             if (isMove == true)
             {
-                var obj = Instantiate(Resources.Load<GameObject>("Prefabs/PopupExtraMove"), GameObject.Find("PopupPanel").transform, false);
+                Instantiate(Resources.Load<GameObject>("Prefabs/PopupExtraMove"), GameObject.Find("PopupPanel").transform, false);
             }
             else
             {
-                var obj = Instantiate(Resources.Load<GameObject>("Prefabs/PopupExtraTime"), GameObject.Find("PopupPanel").transform, false);
+                Instantiate(Resources.Load<GameObject>("Prefabs/PopupExtraTime"), GameObject.Find("PopupPanel").transform, false);
             }
         }
             
