@@ -46,7 +46,7 @@ public class AF_SPRITE_DATA
 
         public bool IS_FRAME_ANI;
 
-        public AF_SPRITE_DATA.LAYER[] LAYER_ARRAY;
+        public LAYER[] LAYER_ARRAY;
 
     }
 
@@ -60,9 +60,9 @@ public class AF_SPRITE_DATA
 
         public bool IS_TWIST;
 
-        public AF_SPRITE_DATA.TICK[] TICK_ARRAY;
+        public TICK[] TICK_ARRAY;
 
-        public AF_SPRITE_DATA.TICK RateTick = new AF_SPRITE_DATA.TICK();
+        public TICK RateTick = new TICK();
     }
 
 
@@ -111,7 +111,7 @@ public class AF_SPRITE_DATA
 
         }
 
-        public void MiddleTick(AF_SPRITE_DATA.TICK tickA, AF_SPRITE_DATA.TICK tickB, float frame, bool notMiddleCal = false)
+        public void MiddleTick(TICK tickA, TICK tickB, float frame, bool notMiddleCal = false)
 
         {
 
@@ -173,7 +173,7 @@ public class AF_SPRITE_DATA
 
 
 
-    public Dictionary<int, AF_SPRITE_DATA.MODULE> module_list = new Dictionary<int, AF_SPRITE_DATA.MODULE>();
+    public Dictionary<int, MODULE> module_list = new Dictionary<int, MODULE>();
 
     public List<int> module_array;
 
@@ -183,9 +183,9 @@ public class AF_SPRITE_DATA
 
     public string img_Name;
 
-    public Dictionary<int, AF_SPRITE_DATA.ANIMATION> animations_id = new Dictionary<int, AF_SPRITE_DATA.ANIMATION>();
+    public Dictionary<int, ANIMATION> animations_id = new Dictionary<int, ANIMATION>();
 
-    public Dictionary<string, AF_SPRITE_DATA.ANIMATION> animations_name = new Dictionary<string, AF_SPRITE_DATA.ANIMATION>();
+    public Dictionary<string, ANIMATION> animations_name = new Dictionary<string, ANIMATION>();
 
     public Dictionary<string, string> script_name = new Dictionary<string, string>();
 
@@ -197,7 +197,7 @@ public class AF_SPRITE_DATA
 
     {
 
-        TextAsset textAsset = UnityEngine.Resources.Load("genesis/" + _filePath, typeof(TextAsset)) as TextAsset;
+        TextAsset textAsset = Resources.Load("genesis/" + _filePath, typeof(TextAsset)) as TextAsset;
 
         if (textAsset == null)
 
@@ -239,7 +239,7 @@ public class AF_SPRITE_DATA
 
             br.ReadInt32();
 
-            AF_SPRITE_DATA.MODULE module = new AF_SPRITE_DATA.MODULE();
+            MODULE module = new MODULE();
 
             this.module_list.Add(br.ReadInt32(), module);
 
@@ -279,7 +279,7 @@ public class AF_SPRITE_DATA
 
             br.ReadInt32();
 
-            AF_SPRITE_DATA.ANIMATION animation = new AF_SPRITE_DATA.ANIMATION();
+            ANIMATION animation = new ANIMATION();
 
             int animationId = br.ReadInt32();
 
@@ -289,7 +289,7 @@ public class AF_SPRITE_DATA
 
             animation.FPS = br.ReadInt32();
 
-            animation.LAYER_ARRAY = new AF_SPRITE_DATA.LAYER[br.ReadInt32()];
+            animation.LAYER_ARRAY = new LAYER[br.ReadInt32()];
 
             for (int k = 0; k < animation.LAYER_ARRAY.Length; k++)
 
@@ -297,7 +297,7 @@ public class AF_SPRITE_DATA
 
                 int layerInfo = br.ReadInt32();
 
-                AF_SPRITE_DATA.LAYER layer = new AF_SPRITE_DATA.LAYER();
+                LAYER layer = new LAYER();
 
                 animation.LAYER_ARRAY[k] = layer;
 
@@ -305,13 +305,13 @@ public class AF_SPRITE_DATA
 
                 layer.MODULE_INDEX = layerInfo % 131072;
 
-                layer.TICK_ARRAY = new AF_SPRITE_DATA.TICK[br.ReadInt32()];
+                layer.TICK_ARRAY = new TICK[br.ReadInt32()];
 
                 for (int l = 0; l < layer.TICK_ARRAY.Length; l++)
 
                 {
 
-                    AF_SPRITE_DATA.TICK tick = new AF_SPRITE_DATA.TICK();
+                    TICK tick = new TICK();
 
                     layer.TICK_ARRAY[l] = tick;
 

@@ -23,15 +23,15 @@ public class AF_STM
 
         {
 
-            if (AF_STM.instance == null)
+            if (instance == null)
 
             {
 
-                AF_STM.instance = new AF_STM();
+                instance = new AF_STM();
 
             }
 
-            return AF_STM.instance;
+            return instance;
 
         }
 
@@ -158,7 +158,7 @@ public class AF_STM
             }
         }
 
-        Texture2D texture2D = UnityEngine.Resources.Load("genesis/" + _filePath, typeof(Texture2D)) as Texture2D;
+        Texture2D texture2D = Resources.Load("genesis/" + _filePath, typeof(Texture2D)) as Texture2D;
 
         this.Dic_Texture.Add(_filePath, texture2D);
 
