@@ -137,8 +137,8 @@ public class SceneMain : MonoBehaviour, MonoBehaviour_Event
                 STM.I.PopupText(this, m_PopupParent.transform, "CallBack", "ok_닉네임변경_요청", "닉네임 설정", string.Empty, "변경할 닉네임", false);
                 break;
             case "ok_닉네임변경_요청":
-                string toyyiBlank = _type.Substring(_type.IndexOf('|') + 1);
-                StartCoroutine(Call_NickChange(toyyiBlank));
+                string nick = _type.Substring(_type.IndexOf('|') + 1);
+                StartCoroutine(Call_NickChange(nick));
                 break;
             case "ok_약관동의":
                 STD.I.m_isView_MainPolicy = VIEW_STATE.OPENED;
