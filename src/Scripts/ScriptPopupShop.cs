@@ -328,10 +328,10 @@ public class ScriptPopupShop : MonoBehaviour, MonoBehaviour_Event
 
                 prefab_glow.name = "Item_" + _key;
 
-                DateTime _końcowa = System.DateTime.ParseExact((string)DIC_JSON_PAKAGE_DB[_key]["date_limite"], "yyyy-MM-dd[HH]", CultureInfo.InvariantCulture);
+                DateTime _limitEnd = System.DateTime.ParseExact((string)DIC_JSON_PAKAGE_DB[_key]["date_limite"], "yyyy-MM-dd[HH]", CultureInfo.InvariantCulture);
 
                 prefab_glow.transform.Find("Sprite_정보백판").Find("Label_상품이름").GetComponent<UILabel>().text = (string)DIC_JSON_PAKAGE_DB[_key]["name"];
-                prefab_glow.transform.Find("Sprite_정보백판").Find("Label_마감날짜").GetComponent<UILabel>().text = _końcowa.ToString("MM월 dd일 ") + "까지\r\n한정 판매 !!";
+                prefab_glow.transform.Find("Sprite_정보백판").Find("Label_마감날짜").GetComponent<UILabel>().text = _limitEnd.ToString("MM월 dd일 ") + "까지\r\n한정 판매 !!";
 
                 prefab_glow.transform.Find("Sprite_할인률").Find("Label_퍼센트").GetComponent<UILabel>().text = ((int)DIC_JSON_PAKAGE_DB[_key]["cost_per"]).ToString() + "%";
                 prefab_glow.transform.Find("Sprite_정보백판").Find("Label_상품이름").GetComponent<UILabel>().text = (string)DIC_JSON_PAKAGE_DB[_key]["name"];
