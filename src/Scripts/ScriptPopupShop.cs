@@ -107,7 +107,7 @@ public class ScriptPopupShop : MonoBehaviour, MonoBehaviour_Event
                         string _pakage_json = _msg.NextToken();
                         JsonData result = JsonMapper.ToObject(_pakage_json);
                         DIC_JSON_PAKAGE_DB.Clear();
-                        int _size = (int)result.Count;
+                        int _size = result.Count;
                         for (int _i = 0; _i < _size; _i++)
                         {
                             DIC_JSON_PAKAGE_DB.Add((string)result[_i]["pid"], result[_i]);
@@ -255,7 +255,7 @@ public class ScriptPopupShop : MonoBehaviour, MonoBehaviour_Event
                 prefab_glow.name = "Item_" + _name;
                 //  보유량
                 int _item_count = 0;
-                for (int _i = 0, _i_size = (int)Net_ST.I.JSON_INVEN_NOW["item_list"].Count; _i < _i_size; _i++)
+                for (int _i = 0, _i_size = Net_ST.I.JSON_INVEN_NOW["item_list"].Count; _i < _i_size; _i++)
                     if ((int)Net_ST.I.JSON_INVEN_NOW["item_list"][_i]["id"] == id)
                         _item_count += (int)Net_ST.I.JSON_INVEN_NOW["item_list"][_i]["count"];
 

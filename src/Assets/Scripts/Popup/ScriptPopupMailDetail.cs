@@ -109,10 +109,10 @@ public class ScriptPopupMailDetail : MonoBehaviour, MonoBehaviour_Event
                         m_group_text.GetComponent<UISprite>().rightAnchor.absolute = 11;
                         m_group_item.GetComponent<UISprite>().width = 0;
                         m_group_item.SetActive(false);
-                        STM.I.PopupOk((MonoBehaviour)this, transform, @"첨부 아이템 수령", @"아이템을 수령하였습니다.", @"CallBack", @"ok_수령");
+                        STM.I.PopupOk(this, transform, @"첨부 아이템 수령", @"아이템을 수령하였습니다.", @"CallBack", @"ok_수령");
                         break;
                     case "fail":
-                        STM.I.PopupOk((MonoBehaviour)this, transform, @"아이템 수령 실패", "아이템을 수령할 공간이\r\n 부족합니다.", @"CallBack", @"ok_수령실패");
+                        STM.I.PopupOk(this, transform, @"아이템 수령 실패", "아이템을 수령할 공간이\r\n 부족합니다.", @"CallBack", @"ok_수령실패");
                         break;
                 }
                 break;
