@@ -184,19 +184,10 @@ public class ScriptPopupShop : MonoBehaviour, MonoBehaviour_Event
     public void SetLayout()
     {
         m_tableRepaint = true;
+        foreach (GameObject _go in m_dic_Items.Keys)
         {
-            using (Dictionary<GameObject, JsonData>.KeyCollection.Enumerator _e = m_dic_Items.Keys.GetEnumerator())
-            {
-                while (_e.MoveNext())
-                {
-                    GameObject _go = _e.Current;
-                    {
-                        _go.SetActive(false);
-                        GameObject.Destroy(_go);
-                    }
-                    _go = null;
-                }
-            }
+            _go.SetActive(false);
+            GameObject.Destroy(_go);
         }
         m_dic_Items.Clear();
         List<string> arrNotBase = new List<string>();
@@ -282,19 +273,10 @@ public class ScriptPopupShop : MonoBehaviour, MonoBehaviour_Event
     public void SetLayout_pakage()
     {
         m_tableRepaint = true;
+        foreach (GameObject _go in m_dic_Package.Keys)
         {
-            using (Dictionary<GameObject, JsonData>.KeyCollection.Enumerator _e = m_dic_Package.Keys.GetEnumerator())
-            {
-                while (_e.MoveNext())
-                {
-                    GameObject _go = _e.Current;
-                    {
-                        _go.SetActive(false);
-                        GameObject.Destroy(_go);
-                    }
-                    _go = null;
-                }
-            }
+            _go.SetActive(false);
+            GameObject.Destroy(_go);
         }
         m_dic_Package.Clear();
         try
