@@ -172,7 +172,7 @@ public class ScriptPopupMultiRanking : MonoBehaviour, MonoBehaviour_Event
             m_info_full_user.text = "?";
             m_my_nick.text = STD.I.m_myNick;
             m_my_rank.text = "N/A";
-            m_my_point.text = $"{0}";
+            m_my_point.text = "0";
             m_my_reward.transform.Find("Label_갯수").GetComponent<UILabel>().text = "?";
         }
         
