@@ -56,8 +56,8 @@ public class ScriptPopupRanking: MonoBehaviour, MonoBehaviour_Event {
 
 
     List<reward_obj> m_listReward = new List<reward_obj>();
-    int m_mail_startPos;
-    int m_mail_length;
+    int m_rank_startPos;
+    int m_rank_length;
     string m_click_rank_type = string.Empty;
     private bool m_tableRepaint;
     string m_reward_info = string.Empty;
@@ -136,9 +136,9 @@ public class ScriptPopupRanking: MonoBehaviour, MonoBehaviour_Event {
     }
 
     void LoadRank(int _startPos, int _length) {
-        m_mail_startPos = _startPos;
-        m_mail_length = _length;
-        Net_ST.I.Call_RankMy(this, m_click_rank_type, m_mail_startPos, m_mail_length);
+        m_rank_startPos = _startPos;
+        m_rank_length = _length;
+        Net_ST.I.Call_RankMy(this, m_click_rank_type, m_rank_startPos, m_rank_length);
     }
 
     void Parsing_Reward(MSG_paser msg) {
@@ -255,7 +255,7 @@ public class ScriptPopupRanking: MonoBehaviour, MonoBehaviour_Event {
                 GameObject message = GameObject.Instantiate(m_row_rank);
 
                 string sender_nick = msg.NextToken();
-                int rank = m_mail_startPos + 1 + i;
+                int rank = m_rank_startPos + 1 + i;
                 int point = int.Parse(msg.NextToken());
 
                 message.transform.Find("Label_순위").GetComponent<UILabel>().text = sender_nick == STD.I.m_myNick ? "my" : rank.ToString();

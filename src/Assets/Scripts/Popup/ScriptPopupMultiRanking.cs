@@ -67,8 +67,8 @@ public class ScriptPopupMultiRanking : MonoBehaviour, MonoBehaviour_Event
 
     public GameObject   ListLine3;
     
-    private int m_mail_startPos;
-    private int m_mail_length;
+    private int m_rank_startPos;
+    private int m_rank_length;
 
     private bool m_tableRepaint = false;
 
@@ -325,9 +325,9 @@ public class ScriptPopupMultiRanking : MonoBehaviour, MonoBehaviour_Event
 
     private void LoadRank(int _startPos, int _length)
     {
-        m_mail_startPos = _startPos;
-        m_mail_length = _length;
-        Net_ST.I.Call_RankMy(this, GetTabTypeToRankType(m_tab_type), m_mail_startPos, m_mail_length, null);
+        m_rank_startPos = _startPos;
+        m_rank_length = _length;
+        Net_ST.I.Call_RankMy(this, GetTabTypeToRankType(m_tab_type), m_rank_startPos, m_rank_length, null);
     }
 
     private void Parsing_Reward(MSG_paser msg)
@@ -473,7 +473,7 @@ public class ScriptPopupMultiRanking : MonoBehaviour, MonoBehaviour_Event
                 GameObject row = GameObject.Instantiate(m_row_rank) as GameObject;
 
                 string _nick = msg.NextToken();
-                int _rank = m_mail_startPos + 1 + i;
+                int _rank = m_rank_startPos + 1 + i;
                 int _point = int.Parse(msg.NextToken());
 
                 bool isMe = !string.IsNullOrEmpty(_nick) && _nick == STD.I.m_myNick;
