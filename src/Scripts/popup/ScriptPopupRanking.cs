@@ -252,20 +252,20 @@ public class ScriptPopupRanking: MonoBehaviour, MonoBehaviour_Event {
 
         for (int i = 0; i < length; ++i) {
             try {
-                GameObject message = GameObject.Instantiate(m_row_rank);
+                GameObject row = GameObject.Instantiate(m_row_rank);
 
-                string sender_nick = msg.NextToken();
+                string nick = msg.NextToken();
                 int rank = m_rank_startPos + 1 + i;
                 int point = int.Parse(msg.NextToken());
 
-                message.transform.Find("Label_순위").GetComponent<UILabel>().text = sender_nick == STD.I.m_myNick ? "my" : rank.ToString();
-                message.transform.Find("Label_닉네임").GetComponent<UILabel>().text = sender_nick;
-                message.transform.Find("Label_점수").GetComponent<UILabel>().text = point.ToString();
-                Set_ICON(fullCount, rank, point,message.transform.Find("Sprite_보상박스"));
+                row.transform.Find("Label_순위").GetComponent<UILabel>().text = nick == STD.I.m_myNick ? "my" : rank.ToString();
+                row.transform.Find("Label_닉네임").GetComponent<UILabel>().text = nick;
+                row.transform.Find("Label_점수").GetComponent<UILabel>().text = point.ToString();
+                Set_ICON(fullCount, rank, point,row.transform.Find("Sprite_보상박스"));
 
-                message.transform.parent = m_item_table.transform;
-                message.transform.localScale = m_item_table.transform.localScale;
-                message.SetActive(true);
+                row.transform.parent = m_item_table.transform;
+                row.transform.localScale = m_item_table.transform.localScale;
+                row.SetActive(true);
             } catch (Exception e) {
                 Debug.Log("ScriptPopupMail.파싱 [" + i + "]열 에러:" + e.Message);
                 throw;
