@@ -160,11 +160,11 @@ public class ScriptPopupShopLite : MonoBehaviour, MonoBehaviour_Event {
                 switch(_msg.NextToken())
                 {
                     case "db":
-                        JsonData json0      = JsonMapper.ToObject(_msg.NextToken());
+                        JsonData json      = JsonMapper.ToObject(_msg.NextToken());
                         DIC_JSON_PAKAGE_DB.Clear();
-                        for(int i0 = 0; i0 < json0.Count; i0++)
+                        for(int i = 0; i < json.Count; i++)
                         {
-                            DIC_JSON_PAKAGE_DB.Add(((string)json0[i0]["pid"]), json0[i0]);
+                            DIC_JSON_PAKAGE_DB.Add(((string)json[i]["pid"]), json[i]);
                         }
                         SetLayout_pakage();
                         break;
