@@ -268,23 +268,23 @@ public class ScriptPopupShopLite : MonoBehaviour, MonoBehaviour_Event {
 
         try
         {
-            foreach (string temp1 in DIC_JSON_PAKAGE_DB.Keys)
+            foreach (string pid in DIC_JSON_PAKAGE_DB.Keys)
             {
                 int nameType    = 0;
                 int nameCost    = 0;
-                if ((int)DIC_JSON_PAKAGE_DB[temp1]["buy_gem"] > 0)      //보석 가격
+                if ((int)DIC_JSON_PAKAGE_DB[pid]["buy_gem"] > 0)      //보석 가격
                 {
-                    nameCost    = (int)DIC_JSON_PAKAGE_DB[temp1]["buy_gem"];
+                    nameCost    = (int)DIC_JSON_PAKAGE_DB[pid]["buy_gem"];
                     nameType    = 1;
                 }
-                else if ((int)DIC_JSON_PAKAGE_DB[temp1]["buy_gold"] > 0) //코인 가격
+                else if ((int)DIC_JSON_PAKAGE_DB[pid]["buy_gold"] > 0) //코인 가격
                 {
-                    nameCost    = (int)DIC_JSON_PAKAGE_DB[temp1]["buy_gold"];
+                    nameCost    = (int)DIC_JSON_PAKAGE_DB[pid]["buy_gold"];
                     nameType    = 0;
                 }
-                else if ((int)DIC_JSON_PAKAGE_DB[temp1]["buy_heart"] > 0) //하트 가격
+                else if ((int)DIC_JSON_PAKAGE_DB[pid]["buy_heart"] > 0) //하트 가격
                 {
-                    nameCost    = (int)DIC_JSON_PAKAGE_DB[temp1]["buy_heart"];
+                    nameCost    = (int)DIC_JSON_PAKAGE_DB[pid]["buy_heart"];
                     nameType    = 2;
                 }
                 else
@@ -295,22 +295,22 @@ public class ScriptPopupShopLite : MonoBehaviour, MonoBehaviour_Event {
                 GameObject temp_row                             = Instantiate(m_RowBase_event) as GameObject;
                 temp_row.transform.parent                       = m_shop_0_item_table.transform;
                 temp_row.transform.localScale                   = m_shop_0_item_table.transform.localScale;
-                temp_row.name                                   = "Item_" + temp1;
+                temp_row.name                                   = "Item_" + pid;
                 //보이기
-                DateTime limiteEnd                              = DateTime.ParseExact((string)DIC_JSON_PAKAGE_DB[temp1]["date_limite"], "yyyy-MM-dd[HH]",System.Globalization.CultureInfo.InvariantCulture,DateTimeStyles.None);
+                DateTime limiteEnd                              = DateTime.ParseExact((string)DIC_JSON_PAKAGE_DB[pid]["date_limite"], "yyyy-MM-dd[HH]",System.Globalization.CultureInfo.InvariantCulture,DateTimeStyles.None);
                 
-                temp_row.transform.Find("Sprite_정보백판").Find("Label_상품이름").GetComponent<UILabel>().text      = (string)DIC_JSON_PAKAGE_DB[temp1]["name"]; ;//백판 이름
+                temp_row.transform.Find("Sprite_정보백판").Find("Label_상품이름").GetComponent<UILabel>().text      = (string)DIC_JSON_PAKAGE_DB[pid]["name"]; ;//백판 이름
                 temp_row.transform.Find("Sprite_정보백판").Find("Label_마감날짜").GetComponent<UILabel>().text      = limiteEnd.ToString("MM월 dd일 ") + "까지\r\n한정 판매 !!"; ;//한정기간
-                temp_row.transform.Find("Sprite_할인률").Find("Label_퍼센트").GetComponent<UILabel>().text          = ((int)DIC_JSON_PAKAGE_DB[temp1]["cost_per"]).ToString() + "%";//할인%
+                temp_row.transform.Find("Sprite_할인률").Find("Label_퍼센트").GetComponent<UILabel>().text          = ((int)DIC_JSON_PAKAGE_DB[pid]["cost_per"]).ToString() + "%";//할인%
 
-                temp_row.transform.Find("Sprite_정보백판").Find("Label_상품이름").GetComponent<UILabel>().text      = (string)DIC_JSON_PAKAGE_DB[temp1]["name"];    //패키지이름
+                temp_row.transform.Find("Sprite_정보백판").Find("Label_상품이름").GetComponent<UILabel>().text      = (string)DIC_JSON_PAKAGE_DB[pid]["name"];    //패키지이름
                 temp_row.transform.Find("Sprite_금액백판").Find("Sprite_아이콘").GetComponent<UISprite>().spriteName   = STM.I.Table_Text("item", 3, nameType);    //보석이미지 이름
                 temp_row.transform.Find("Sprite_금액백판").Find("Label_금액").GetComponent<UILabel>().text          = nameCost.ToString();                              //보석 가격
                 
                 //이벤트 이미지로드
-                StartCoroutine(TextureLoad(temp_row.GetComponent<UITexture>(), (string)DIC_JSON_PAKAGE_DB[temp1]["img_url"]));
+                StartCoroutine(TextureLoad(temp_row.GetComponent<UITexture>(), (string)DIC_JSON_PAKAGE_DB[pid]["img_url"]));
 
-                m_dic_Package.Add(temp_row, DIC_JSON_PAKAGE_DB[temp1]);
+                m_dic_Package.Add(temp_row, DIC_JSON_PAKAGE_DB[pid]);
                 temp_row.SetActive(true);
             }
         }
