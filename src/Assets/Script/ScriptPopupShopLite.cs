@@ -235,9 +235,9 @@ public class ScriptPopupShopLite : MonoBehaviour, MonoBehaviour_Event {
         {
             JsonData price  = Net_ST.I.DIC_JSON_PRICE_DB[id];
             int row_id      = STM.I.Table_FindRow("item", 0, id.ToString());
-            int nameType    = (int)price["buy_gem"] > 0 ? 1 : (int)price["buy_gold"] > 0 ? 0 : 2;   //보석, 코인, 하트 가격
-            int nameCost    = (int)price[nameType == 1 ? "buy_gem" : nameType == 0 ? "buy_gold" : "buy_heart"];
-            if (row_id == -1 || nameCost <= 0)
+            int priceType   = (int)price["buy_gem"] > 0 ? 1 : (int)price["buy_gold"] > 0 ? 0 : 2;   //보석, 코인, 하트 가격
+            int priceValue  = (int)price[priceType == 1 ? "buy_gem" : priceType == 0 ? "buy_gold" : "buy_heart"];
+            if (row_id == -1 || priceValue <= 0)
             {
                 continue;
             }
@@ -249,8 +249,8 @@ public class ScriptPopupShopLite : MonoBehaviour, MonoBehaviour_Event {
             temp_row.transform.Find("Sprite_아이콘").GetComponent<UISprite>().atlas                          = Resources.Load("NguiAtlas/" + STM.I.Table_Text("item", 2, row_id), typeof(UIAtlas)) as UIAtlas;
             temp_row.transform.Find("Sprite_아이콘").GetComponent<UISprite>().spriteName                     = STM.I.Table_Text("item", 3, row_id);
             temp_row.transform.Find("Sprite_정보백판").Find("Label_아이템이름").GetComponent<UILabel>().text   = STM.I.Table_Text("item", 4, row_id);
-            temp_row.transform.Find("Sprite_금액백판").Find("Sprite_아이콘").GetComponent<UISprite>().spriteName = STM.I.Table_Text("item", 3, nameType);
-            temp_row.transform.Find("Sprite_금액백판").Find("Label_금액").GetComponent<UILabel>().text          = nameCost.ToString();
+            temp_row.transform.Find("Sprite_금액백판").Find("Sprite_아이콘").GetComponent<UISprite>().spriteName = STM.I.Table_Text("item", 3, priceType);
+            temp_row.transform.Find("Sprite_금액백판").Find("Label_금액").GetComponent<UILabel>().text          = priceValue.ToString();
 
             m_dic_Items.Add(temp_row, price);
             temp_row.SetActive(true);
@@ -270,22 +270,22 @@ public class ScriptPopupShopLite : MonoBehaviour, MonoBehaviour_Event {
         {
             foreach (string pid in DIC_JSON_PAKAGE_DB.Keys)
             {
-                int nameType    = 0;
-                int nameCost    = 0;
+                int priceType    = 0;
+                int priceValue   = 0;
                 if ((int)DIC_JSON_PAKAGE_DB[pid]["buy_gem"] > 0)      //보석 가격
                 {
-                    nameCost    = (int)DIC_JSON_PAKAGE_DB[pid]["buy_gem"];
-                    nameType    = 1;
+                    priceValue   = (int)DIC_JSON_PAKAGE_DB[pid]["buy_gem"];
+                    priceType    = 1;
                 }
                 else if ((int)DIC_JSON_PAKAGE_DB[pid]["buy_gold"] > 0) //코인 가격
                 {
-                    nameCost    = (int)DIC_JSON_PAKAGE_DB[pid]["buy_gold"];
-                    nameType    = 0;
+                    priceValue   = (int)DIC_JSON_PAKAGE_DB[pid]["buy_gold"];
+                    priceType    = 0;
                 }
                 else if ((int)DIC_JSON_PAKAGE_DB[pid]["buy_heart"] > 0) //하트 가격
                 {
-                    nameCost    = (int)DIC_JSON_PAKAGE_DB[pid]["buy_heart"];
-                    nameType    = 2;
+                    priceValue   = (int)DIC_JSON_PAKAGE_DB[pid]["buy_heart"];
+                    priceType    = 2;
                 }
                 else
                 {
@@ -304,8 +304,8 @@ public class ScriptPopupShopLite : MonoBehaviour, MonoBehaviour_Event {
                 temp_row.transform.Find("Sprite_할인률").Find("Label_퍼센트").GetComponent<UILabel>().text          = ((int)DIC_JSON_PAKAGE_DB[pid]["cost_per"]).ToString() + "%";//할인%
 
                 temp_row.transform.Find("Sprite_정보백판").Find("Label_상품이름").GetComponent<UILabel>().text      = (string)DIC_JSON_PAKAGE_DB[pid]["name"];    //패키지이름
-                temp_row.transform.Find("Sprite_금액백판").Find("Sprite_아이콘").GetComponent<UISprite>().spriteName   = STM.I.Table_Text("item", 3, nameType);    //보석이미지 이름
-                temp_row.transform.Find("Sprite_금액백판").Find("Label_금액").GetComponent<UILabel>().text          = nameCost.ToString();                              //보석 가격
+                temp_row.transform.Find("Sprite_금액백판").Find("Sprite_아이콘").GetComponent<UISprite>().spriteName   = STM.I.Table_Text("item", 3, priceType);    //보석이미지 이름
+                temp_row.transform.Find("Sprite_금액백판").Find("Label_금액").GetComponent<UILabel>().text          = priceValue.ToString();                              //보석 가격
                 
                 //이벤트 이미지로드
                 StartCoroutine(TextureLoad(temp_row.GetComponent<UITexture>(), (string)DIC_JSON_PAKAGE_DB[pid]["img_url"]));
