@@ -226,43 +226,43 @@ public class ScriptPopupShop : MonoBehaviour, MonoBehaviour_Event
                 else
                     continue;
 
-                GameObject prefab_glow;
+                GameObject row;
                 if (arrNotBase.Contains(STM.I.Table_Text("item", 1, row_id)))
                 {
-                    prefab_glow = (GameObject)Instantiate(m_shop_0_row_item);
-                    prefab_glow.transform.parent = m_shop_0_item_table.transform;
-                    prefab_glow.transform.localScale = m_shop_0_item_table.transform.localScale;
+                    row = (GameObject)Instantiate(m_shop_0_row_item);
+                    row.transform.parent = m_shop_0_item_table.transform;
+                    row.transform.localScale = m_shop_0_item_table.transform.localScale;
                 }
                 else
                 {
-                    prefab_glow = (GameObject)Instantiate(m_shop_1_row_item);
-                    prefab_glow.transform.parent = m_shop_1_item_table.transform;
-                    prefab_glow.transform.localScale = m_shop_1_item_table.transform.localScale;
+                    row = (GameObject)Instantiate(m_shop_1_row_item);
+                    row.transform.parent = m_shop_1_item_table.transform;
+                    row.transform.localScale = m_shop_1_item_table.transform.localScale;
                 }
 
                 string _name = STM.I.Table_Text("item", 4, row_id);
                 string _icon_atlas = "NguiAtlas/" + STM.I.Table_Text("item", 2, row_id);
 
-                prefab_glow.name = "Item_" + _name;
+                row.name = "Item_" + _name;
                 //  보유량
                 int _item_count = 0;
                 for (int _i = 0, _i_size = Net_ST.I.JSON_INVEN_NOW["item_list"].Count; _i < _i_size; _i++)
                     if ((int)Net_ST.I.JSON_INVEN_NOW["item_list"][_i]["id"] == id)
                         _item_count += (int)Net_ST.I.JSON_INVEN_NOW["item_list"][_i]["count"];
 
-                prefab_glow.transform.Find("Sprite_보유백판").gameObject.SetActive(_item_count > 0);
-                prefab_glow.transform.Find("Sprite_보유백판").Find("Label_개수").GetComponent<UILabel>().text = _item_count.ToString();
+                row.transform.Find("Sprite_보유백판").gameObject.SetActive(_item_count > 0);
+                row.transform.Find("Sprite_보유백판").Find("Label_개수").GetComponent<UILabel>().text = _item_count.ToString();
                 //
-                prefab_glow.transform.Find("Sprite_아이콘").GetComponent<UISprite>().atlas = Resources.Load(_icon_atlas, typeof(UIAtlas)) as UIAtlas;
-                prefab_glow.transform.Find("Sprite_아이콘").GetComponent<UISprite>().spriteName = STM.I.Table_Text("item", 3, row_id);
-                prefab_glow.transform.Find("Sprite_정보백판").Find("Label_아이템이름").GetComponent<UILabel>().text = STM.I.Table_Text("item", 4, row_id);
+                row.transform.Find("Sprite_아이콘").GetComponent<UISprite>().atlas = Resources.Load(_icon_atlas, typeof(UIAtlas)) as UIAtlas;
+                row.transform.Find("Sprite_아이콘").GetComponent<UISprite>().spriteName = STM.I.Table_Text("item", 3, row_id);
+                row.transform.Find("Sprite_정보백판").Find("Label_아이템이름").GetComponent<UILabel>().text = STM.I.Table_Text("item", 4, row_id);
 
-                prefab_glow.transform.Find("Sprite_금액백판").Find("Sprite_아이콘").GetComponent<UISprite>().spriteName = STM.I.Table_Text("item", 3, priceType);
-                prefab_glow.transform.Find("Sprite_금액백판").Find("Label_금액").GetComponent<UILabel>().text = priceValue.ToString();
+                row.transform.Find("Sprite_금액백판").Find("Sprite_아이콘").GetComponent<UISprite>().spriteName = STM.I.Table_Text("item", 3, priceType);
+                row.transform.Find("Sprite_금액백판").Find("Label_금액").GetComponent<UILabel>().text = priceValue.ToString();
 
-                m_dic_Items.Add(prefab_glow, JSON_PRICE_DB[id]);
+                m_dic_Items.Add(row, JSON_PRICE_DB[id]);
 
-                prefab_glow.SetActive(true);
+                row.SetActive(true);
             }
         }
         catch (Exception e)
@@ -303,29 +303,29 @@ public class ScriptPopupShop : MonoBehaviour, MonoBehaviour_Event
                 else
                     continue;
 
-                GameObject prefab_glow;
-                prefab_glow = (GameObject)Instantiate(m_shop_2_row_item);
-                prefab_glow.transform.parent = m_shop_2_item_table.transform;
-                prefab_glow.transform.localScale = m_shop_2_item_table.transform.localScale;
+                GameObject row;
+                row = (GameObject)Instantiate(m_shop_2_row_item);
+                row.transform.parent = m_shop_2_item_table.transform;
+                row.transform.localScale = m_shop_2_item_table.transform.localScale;
 
-                prefab_glow.name = "Item_" + _key;
+                row.name = "Item_" + _key;
 
                 DateTime _limitEnd = System.DateTime.ParseExact((string)DIC_JSON_PAKAGE_DB[_key]["date_limite"], "yyyy-MM-dd[HH]", CultureInfo.InvariantCulture);
 
-                prefab_glow.transform.Find("Sprite_정보백판").Find("Label_상품이름").GetComponent<UILabel>().text = (string)DIC_JSON_PAKAGE_DB[_key]["name"];
-                prefab_glow.transform.Find("Sprite_정보백판").Find("Label_마감날짜").GetComponent<UILabel>().text = _limitEnd.ToString("MM월 dd일 ") + "까지\r\n한정 판매 !!";
+                row.transform.Find("Sprite_정보백판").Find("Label_상품이름").GetComponent<UILabel>().text = (string)DIC_JSON_PAKAGE_DB[_key]["name"];
+                row.transform.Find("Sprite_정보백판").Find("Label_마감날짜").GetComponent<UILabel>().text = _limitEnd.ToString("MM월 dd일 ") + "까지\r\n한정 판매 !!";
 
-                prefab_glow.transform.Find("Sprite_할인률").Find("Label_퍼센트").GetComponent<UILabel>().text = ((int)DIC_JSON_PAKAGE_DB[_key]["cost_per"]).ToString() + "%";
-                prefab_glow.transform.Find("Sprite_정보백판").Find("Label_상품이름").GetComponent<UILabel>().text = (string)DIC_JSON_PAKAGE_DB[_key]["name"];
-                prefab_glow.transform.Find("Sprite_금액백판").Find("Sprite_아이콘").GetComponent<UISprite>().spriteName = STM.I.Table_Text("item", 3, priceType);
-                prefab_glow.transform.Find("Sprite_금액백판").Find("Label_금액").GetComponent<UILabel>().text = priceValue.ToString();
+                row.transform.Find("Sprite_할인률").Find("Label_퍼센트").GetComponent<UILabel>().text = ((int)DIC_JSON_PAKAGE_DB[_key]["cost_per"]).ToString() + "%";
+                row.transform.Find("Sprite_정보백판").Find("Label_상품이름").GetComponent<UILabel>().text = (string)DIC_JSON_PAKAGE_DB[_key]["name"];
+                row.transform.Find("Sprite_금액백판").Find("Sprite_아이콘").GetComponent<UISprite>().spriteName = STM.I.Table_Text("item", 3, priceType);
+                row.transform.Find("Sprite_금액백판").Find("Label_금액").GetComponent<UILabel>().text = priceValue.ToString();
 
-                StartCoroutine(TextureLoad(prefab_glow.GetComponent<UITexture>(), (string)DIC_JSON_PAKAGE_DB[_key]["img_url"]));
+                StartCoroutine(TextureLoad(row.GetComponent<UITexture>(), (string)DIC_JSON_PAKAGE_DB[_key]["img_url"]));
 
 
-                m_dic_Package.Add(prefab_glow, DIC_JSON_PAKAGE_DB[_key]);
+                m_dic_Package.Add(row, DIC_JSON_PAKAGE_DB[_key]);
 
-                prefab_glow.SetActive(true);
+                row.SetActive(true);
 
             }
         }

@@ -184,28 +184,28 @@ public class ScriptPopupShopDetail : MonoBehaviour, MonoBehaviour_Event
                             continue;
                         m_dicAttach.Add(id, count);
                         {
-                            GameObject prefab_glow;
-                            prefab_glow = (GameObject)Instantiate(m_row_item);
+                            GameObject row;
+                            row = (GameObject)Instantiate(m_row_item);
 
                             string _name = STM.I.Table_Text("item", 4, row_id);
                             string _icon_atlas = "NguiAtlas/" + STM.I.Table_Text("item", 2, row_id);
 
-                            prefab_glow.transform.Find("Button_낱개구입").gameObject.SetActive((bool)DIC_JSON_PRICE_DB[_id]["is_buy"]);
+                            row.transform.Find("Button_낱개구입").gameObject.SetActive((bool)DIC_JSON_PRICE_DB[_id]["is_buy"]);
 
-                            prefab_glow.name = "Item_" + _name;
-                            prefab_glow.transform.Find("Sprite_아이콘").GetComponent<UISprite>().atlas = Resources.Load(_icon_atlas, typeof(UIAtlas)) as UIAtlas;
-                            prefab_glow.transform.Find("Sprite_아이콘").GetComponent<UISprite>().spriteName = STM.I.Table_Text("item", 3, row_id);
-                            prefab_glow.transform.Find("Sprite_정보백판").Find("Label_아이템이름").GetComponent<UILabel>().text = STM.I.Table_Text("item", 4, row_id);
+                            row.name = "Item_" + _name;
+                            row.transform.Find("Sprite_아이콘").GetComponent<UISprite>().atlas = Resources.Load(_icon_atlas, typeof(UIAtlas)) as UIAtlas;
+                            row.transform.Find("Sprite_아이콘").GetComponent<UISprite>().spriteName = STM.I.Table_Text("item", 3, row_id);
+                            row.transform.Find("Sprite_정보백판").Find("Label_아이템이름").GetComponent<UILabel>().text = STM.I.Table_Text("item", 4, row_id);
 
-                            prefab_glow.transform.Find("Sprite_금액백판").Find("Sprite_아이콘").GetComponent<UISprite>().spriteName = STM.I.Table_Text("item", 3, priceType);
-                            prefab_glow.transform.Find("Sprite_금액백판").Find("Label_금액").GetComponent<UILabel>().text = priceValue.ToString();
+                            row.transform.Find("Sprite_금액백판").Find("Sprite_아이콘").GetComponent<UISprite>().spriteName = STM.I.Table_Text("item", 3, priceType);
+                            row.transform.Find("Sprite_금액백판").Find("Label_금액").GetComponent<UILabel>().text = priceValue.ToString();
 
-                            m_dic_Items.Add(prefab_glow, DIC_JSON_PRICE_DB[_id]);
+                            m_dic_Items.Add(row, DIC_JSON_PRICE_DB[_id]);
 
-                            prefab_glow.transform.parent = m_item_table.transform;
-                            prefab_glow.transform.localScale = m_item_table.transform.localScale;
+                            row.transform.parent = m_item_table.transform;
+                            row.transform.localScale = m_item_table.transform.localScale;
 
-                            prefab_glow.SetActive(true);
+                            row.SetActive(true);
                         }
                         //
                     }
