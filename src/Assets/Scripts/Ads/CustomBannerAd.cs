@@ -71,7 +71,7 @@ public class CustomBannerAd
 	AdPosition _bannerShowingPosition;
 
 	BannerAdPositionType _lastPositionType = BannerAdPositionType.Default;
-	int _lastHeight = -1;
+	int _lastHeight = BANNER_AD_HEIGHT_AUTO;
 	AdSize _lastAdSize = null;
 
     public string Place { get; private set; }
