@@ -168,17 +168,17 @@ public class AdsManager : MonoBehaviour, MonoBehaviour_Event
             yield return null;
         }
 
-        string _Data = "30:5";
+        string facebookAdSetting = "30:5";
         try
         {
-            _Data = JsonMapper.ToObject(STD.I.m_skeleton_json)["facebook_ad"].ToString();
+            facebookAdSetting = JsonMapper.ToObject(STD.I.m_skeleton_json)["facebook_ad"].ToString();
         }
         catch
         {
             Debug.LogError("ProcessLoadFacebookAdSettings 오류: skeleton_json 에 facebook_ad 값이 없음");
         }
 
-        string[] splits = _Data.Split(':');
+        string[] splits = facebookAdSetting.Split(':');
         float facebookNativeAdRefreshInterval = float.Parse(splits[0]);
         int facebookNativeAdCacheCount = int.Parse(splits[1]);
 
