@@ -171,7 +171,7 @@ public class GameService : GameSupportBase, IPlatformService, IAuthBase {
 				var achievement = NPBinding.GameServices.CreateAchievementWithGlobalID(key);
 				if (achievement != null) {
 					var noOfStepsRequiredToUnlock = NPBinding.GameServices.GetNoOfStepsForCompletingAchievement(key);
-					var percentageCompleted = (double)value / (double)noOfStepsRequiredToUnlock * 100d;
+					var percentageCompleted = (double)value / noOfStepsRequiredToUnlock * 100d;
 					NPBinding.GameServices.ReportProgressWithGlobalID(key, percentageCompleted,
 						(success, error) => {
 							if (!success) {
