@@ -11,7 +11,7 @@ using Newtonsoft.Json.Linq;
 // One connected client.
 class Conn
 {
-    const int Gap = 150; // ms between a push and any other frame (the client parses a trailing half frame)
+    public const int Gap = 150; // ms between a push and any other frame (the client parses a trailing half frame)
     public Socket S;
     public ushort Key;
     public Account Acc;
@@ -148,7 +148,7 @@ static class Program
             foreach (var c in all)
             {
                 string p = null;
-                lock (c.Pushes) if (!c.Busy && c.Pushes.Count > 0 && c.SinceLast >= 150) p = c.Pushes.Dequeue();
+                lock (c.Pushes) if (!c.Busy && c.Pushes.Count > 0 && c.SinceLast >= Conn.Gap) p = c.Pushes.Dequeue();
                 if (p != null) c.Write(p, true);
             }
         }

@@ -8,7 +8,7 @@ namespace Tapjoy
     public static class TapjoyPlugin
     {
         internal const int OfferAmount = 10;
-        const string CurrencyName = "Jewel";
+        internal const string CurrencyName = "Jewel";
 
         public static event Action<string, int> OnGetCurrencyBalanceResponse; // currencyName, balance
         public static event Action<string, int> OnSpendCurrencyResponse;      // currencyName, balance left
@@ -74,7 +74,7 @@ namespace Tapjoy
             if (!ready) return;
             ready = false;
             bool earned = false;
-            AdScreen.Open("Tapjoy offerwall: complete the offer for " + TapjoyPlugin.OfferAmount + " Jewel", float.PositiveInfinity, null,
+            AdScreen.Open("Tapjoy offerwall: complete the offer for " + TapjoyPlugin.OfferAmount + " " + TapjoyPlugin.CurrencyName, float.PositiveInfinity, null,
                 () => { if (!earned) { earned = true; TapjoyPlugin.Earn(TapjoyPlugin.OfferAmount); } },
                 completed => OnContentDismiss?.Invoke(this));
         }
