@@ -25,8 +25,7 @@ namespace VoxelBusters.DesignPatterns
                 if (instance == null)
                 {
                     GameObject go = new GameObject(typeof(T).Name);
-                    T t = go.AddComponent<T>();
-                    instance = t;
+                    instance = go.AddComponent<T>();
                     instance.name = typeof(T).Name;
                     (instance as SingletonPattern<T>)?.Init();
                 }

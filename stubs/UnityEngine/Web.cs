@@ -29,7 +29,7 @@ namespace UnityEngine
                     using (var r = await http.GetAsync(url).ConfigureAwait(false))
                     {
                         var b = await r.Content.ReadAsByteArrayAsync().ConfigureAwait(false);
-                        var code = (long)(int)r.StatusCode;
+                        var code = (long)r.StatusCode;
                         return r.IsSuccessStatusCode ? (b, null, code) : (b, code + " " + r.ReasonPhrase, code);
                     }
                 }
