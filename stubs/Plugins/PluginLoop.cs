@@ -40,7 +40,7 @@ internal sealed class PluginLoop : MonoBehaviour
         get
         {
             if (blankUrl != null) return blankUrl;
-            string path = Path.Combine(Application.persistentDataPath, "PluginStandIns", "blank.png");
+            string path = PhoneFile("blank.png");
             if (!File.Exists(path))
             {
                 Directory.CreateDirectory(Path.GetDirectoryName(path));
